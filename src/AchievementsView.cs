@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class AchievementsView : MonoBehaviour
+{
+    [SerializeField]
+    private AchievementContainer _containerPrefab;
+
+    [SerializeField]
+    private Transform _contentTransform;
+
+    [SerializeField]
+    private Button _closeButton;
+
+    public List<AchievementContainer> achievementContainers;
+
+    private List<AchievementContainer> _containers = new List<AchievementContainer>();
+
+    private void OnEnable()
+    {
+        _closeButton.onClick.AddListener(OnCloseClick);
+        Setup();
+    }
+
+    private void OnCloseClick()
+    {
+        Audio.PlayAction(Audio.Action.OnClick);
+        CloseGame();
+    }
+
+    private void OnDisable()
+    {
+        _closeButton.onClick.RemoveAllListeners();
+    }
+
+    private void Update()
+    {
+    }
+
+    private void Setup()
+    {
+        foreach (AchievementItem achievement in InGameAchievementsManager.Instance.achievements)
+        {
+            AchievementContainer component = UnityEngine.Object.Instantiate(_containerPrefab.gameObject).GetComponent<AchievementContainer>();
+            component.transform.SetParent(_contentTransform);
+            // SetParent keeps world scale by default, which changes local scale under a scaled
+            // parent. This line restores the prefab's scale.
+            component.transform.localScale = _containerPrefab.transform.localScale;
+            component.Init(achievement);
+            achievementContainers.Add(component);
+        }
+        // Hidden only after cloning, because clones copy the prefab's active state.
+        _containerPrefab.gameObject.SetActive(value: false);
+        SortContainers();
+    }
+
+    /// <summary>
+    /// Order is Opened by descending progress, then Completed, then Claimed in list order. Sibling
+    /// index drives the layout. List.Sort is unstable, so equal progress may swap. Containers with
+    /// any other status keep their sibling index.
+    /// </summary>
+    public void SortContainers()
+    {
+        List<AchievementContainer> list = new List<AchievementContainer>();
+        List<AchievementContainer> list2 = achievementContainers.FindAll((AchievementContainer item) => (item.currentAchievement.statusOfAchievement == AchievementItem.AchievementStatus.Opened));
+        List<AchievementContainer> list3 = achievementContainers.FindAll((AchievementContainer item) => (item.currentAchievement.statusOfAchievement == AchievementItem.AchievementStatus.Completed));
+        List<AchievementContainer> list4 = achievementContainers.FindAll((AchievementContainer item) => (item.currentAchievement.statusOfAchievement == AchievementItem.AchievementStatus.Claimed));
+        list2.Sort();
+        list.AddRange(list2);
+        list.AddRange(list3);
+        list.AddRange(list4);
+        for (int i = 0; i < list.Count; i++)
+        {
+            list[i].transform.SetSiblingIndex(i);
+        }
+        _containers.Clear();
+        _containers = new List<AchievementContainer>();
+        _containers.AddRange(list);
+    }
+
+    public void CloseGame()
+    {
+        GameObject achievementsRoot = GameObject.Find("AchievementsRoot");
+        // GameObject.Find sees only active objects, so if none is named "AchievementsRoot" nothing
+        // closes.
+        if ((bool)achievementsRoot)
+            achievementsRoot.SetActive(false);
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; Start and Update do nothing, so it has no effect.
+/// </summary>
+public class GuiBoostersLogic : MonoBehaviour 
+{
+
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

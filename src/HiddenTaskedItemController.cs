@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class HiddenTaskedItemController : MonoBehaviour
+{
+    void OnEnable()
+    {
+    }
+
+    void Update()
+    {
+    }
+}
