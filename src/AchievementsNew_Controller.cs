@@ -1,10 +1,8 @@
-using Common.DialogSystem;
 using System;
 using System.Collections.Generic;
 
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Purchasing;
 using Lorvizo.Audio;
 
 

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 [RequireComponent(typeof(Text))]
 [AddComponentMenu("UI/ToJ Effects/Better Outline", 0)]
-public class BetterOutline : Shadow
+public class BetterOutline : UnityEngine.UI.Shadow
 {
     protected BetterOutline()
     {

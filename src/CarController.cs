@@ -385,8 +385,8 @@ public class CarController : Car2DController
         InitSuspension(Body, WheelsRigitbodies());
         InitEngine(WheelsRigitbodies());
         InitHealth(DamageHull, HealthChanged);
-        InitJump(BodyRegitBodyes);
-        InitTurbo(BodyRegitBodyes);
+        InitJump(BodyRegitBodyes, null);
+        InitTurbo(BodyRegitBodyes, null);
         // ShootPoint falls back to the car's own transform when none is assigned.
         InitWeapon((ShootPoint == null) ? ShootPoint = transform : ShootPoint, WeaponChanged, OnShootCallback);
         InitSkiner();

@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-using SpriteFormics;
 
 using Lorvizo.Social;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Lorvizo.Social;
 using UnityEngine;
 using UnityEngine.UI;
-using aldevo.UI;
 
 /// <summary>
 /// Main menu view. It switches between four pages (Map 0, Garage 1, Office 2, Playroom 3), plays

@@ -1,5 +1,3 @@
-using CodeStage.AntiCheat.ObscuredTypes;
-using DG.Tweening;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;

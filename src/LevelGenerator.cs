@@ -60,6 +60,10 @@ public class LevelGenerator : MonoBehaviour
     {
         // Update stays off until BuildLevel sets up the camera transform and the first pattern.
         enabled = false;
+        // The Trip scene starts here: the level is built from the chosen options, then the race on it.
+        Init(Entrance.useGround, Entrance.useDecor, Entrance.useCollectible, Entrance.useObjects, Entrance.useTriggers, Entrance.useEnemies, Entrance.usePrefabs);
+        if (Entrance.usePool) { Pool.Init(); NewPool.instance.Init(); }
+        RaceLogic.Init(BuildLevel(Game.CurrentScene, int.Parse(Progress.game.activeLevel.Substring(5))), Entrance.useCar, Entrance.useGUI);
     }
 
     public static void SetLoopPattern( bool loop)

@@ -5,7 +5,6 @@ using System.Linq;
 using Lorvizo.Social;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 
 public class MapView : MonoBehaviour

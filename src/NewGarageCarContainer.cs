@@ -5,7 +5,6 @@ using Lorvizo.InAppPurchases;
 using SmartLocalization;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UsefullCode;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

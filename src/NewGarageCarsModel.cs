@@ -6,7 +6,6 @@ using Lorvizo.InAppPurchases;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PlayerShopSkiner : MonoBehaviour {
+public partial class PlayerShopSkiner : MonoBehaviour {
     [SerializeField]
     public PlayerSuitSkin disabledSkin;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Dresses the shop preview in the player's current suit and gun upgrade.
 /// </summary>
-public class PlayerShopSkiner : MonoBehaviour 
+public partial class PlayerShopSkiner : MonoBehaviour 
 {
     [HideInInspector]
     private Car2DAnimatorSkiner _skinerModule;

@@ -4,7 +4,6 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 using UnityEngine.UI;
 using Lorvizo.Social;
-using Lorvizo.IAP;
 using Lorvizo.Analytics;
 
 /// <summary>
@@ -68,6 +67,7 @@ public class PreloaderModelView : MonoBehaviour
         _isActive = true;
 
         SetupView();
+        _shakeBoxCoroutine = StartCoroutine(ShakeBoxSometimes());
 
         _buttonBox.onClick.AddListener(OnFacebookConnectClick);
         _buttonFacebookConnect.onClick.AddListener(OnFacebookConnectClick);
@@ -126,6 +126,7 @@ public class PreloaderModelView : MonoBehaviour
         _buttonBox.onClick.RemoveAllListeners();
         _canLeavePreloader = false;
 
+        FBLeaderboard.OnUserLoggedIn += BoxOpen;
         FBLeaderboard.LogIn();
     }
 
@@ -191,6 +192,16 @@ public class PreloaderModelView : MonoBehaviour
 
     private void Update()
     {
+        if (_isActive)
+        {
+            _timeCounter += Time.deltaTime;
+            UpdateProgressBar(Mathf.Clamp01(_timeCounter / _timeToLoad));
+            if (_timeCounter >= _timeToLoad)
+            {
+                _isActive = false;
+                StartCoroutine(OnPreloaderFinish());
+            }
+        }
         if (Input.GetKeyUp(KeyCode.Escape))
         {
 

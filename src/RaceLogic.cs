@@ -278,7 +278,7 @@ public class RaceLogic : MonoBehaviour
                           }
             };
             onJump = () => {
-                         car.Jump();
+                         car.Jump(true);
                          player.Jump();
             };
             onSkill = () => { SkillsManager.instance.MakeSkill(Progress.Player.activeBobSuit); };
@@ -874,7 +874,7 @@ public class RaceLogic : MonoBehaviour
                 p_instance.car.TurboBonus(false);
                 break;
             case CollectibleItem.Type.Flaffy:
-                p_instance.car.Break();
+                p_instance.car.Break(true);
                 break;
             case CollectibleItem.Type.Revive:
                 Progress.game.boostRevive++;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Lorvizo.DebugModule;
-using Lorvizo.Notifications;
 using Lorvizo.InAppPurchases;
 using Lorvizo.Social;
 using UnityEngine.SceneManagement;

@@ -1,0 +1,9 @@
+using System;
+
+public static class SettingsWindowModel
+{
+    /// <summary>
+    /// Called after the player picks another language.
+    /// </summary>
+    public static Action changeLanguage;
+}

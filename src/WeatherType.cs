@@ -1,0 +1,9 @@
+/// <summary>
+/// The weather effects a level trigger can switch on; each has a "Weather_" prefab in Resources.
+/// </summary>
+public enum WeatherType
+{
+    None,
+    Rain,
+    Snow
+}

@@ -1,0 +1,55 @@
+// Stand-in for Unity's UnityEngine.Application and SceneManagement: scenes have no content, loading one records its name.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+
+    public static class Application
+    {
+        public static string loadedLevelName { get { return EngineLoop.activeScene; } }
+        public static void LoadLevel(string name) { EngineLoop.LoadScene(name, false); }
+        public static void LoadLevelAdditive(string name) { EngineLoop.LoadScene(name, true); }
+        public static bool isPlaying { get { return true; } }
+        public static NetworkReachability internetReachability { get { return EngineLoop.InternetReachability; } }
+        public static string dataPath { get { return Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory); } }
+        public static string persistentDataPath
+        {
+            get
+            {
+                string env = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+                return string.IsNullOrEmpty(env) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game") : env;
+            }
+        }
+
+        public static void OpenURL(string url)
+        {
+            EngineLoop.OpenedUrls.Add(url);
+            Debug.Log("Application.OpenURL: " + url);
+        }
+
+        public static void Quit()
+        {
+            EngineLoop.QuitRequested = true;
+            Debug.Log("Application.Quit");
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    public struct Scene
+    {
+        public string name { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.LoadScene(sceneName, mode == LoadSceneMode.Additive); }
+        public static Scene GetActiveScene() { return new Scene { name = EngineLoop.activeScene }; }
+    }
+}

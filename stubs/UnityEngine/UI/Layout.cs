@@ -1,0 +1,49 @@
+// Stand-in for Unity's UnityEngine.UI layout and canvas helpers (layout groups, ContentSizeFitter, ScrollRect, CanvasScaler): settings kept; no layout pass.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	[RequireComponent(typeof(RectTransform))]
+	public abstract class LayoutGroup : UIBehaviour
+	{
+	}
+
+	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+	{
+		[SerializeField] protected float m_Spacing;
+		[SerializeField] protected bool m_ChildForceExpandWidth = true;
+		[SerializeField] protected bool m_ChildForceExpandHeight = true;
+
+		public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
+		public bool childForceExpandWidth { get { return m_ChildForceExpandWidth; } set { m_ChildForceExpandWidth = value; } }
+		public bool childForceExpandHeight { get { return m_ChildForceExpandHeight; } set { m_ChildForceExpandHeight = value; } }
+	}
+
+	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	{
+	}
+
+	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	{
+	}
+
+	[RequireComponent(typeof(RectTransform))]
+	public class ContentSizeFitter : UIBehaviour
+	{
+	}
+
+	[RequireComponent(typeof(RectTransform))]
+	public class ScrollRect : UIBehaviour
+	{
+		[SerializeField] RectTransform m_Content;
+
+		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
+	}
+
+	public class CanvasScaler : UIBehaviour
+	{
+		[SerializeField] protected Vector2 m_ReferenceResolution = new Vector2(800, 600);
+
+		public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
+	}
+}
