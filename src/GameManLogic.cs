@@ -95,6 +95,8 @@ public class GameManLogic : MonoBehaviour
 	public void FinishGame()
 	{
 		_currentGamePhase = GamePhase.Finish;
+		foreach (var reward in _rewards)
+			GetReward(reward);
 		foreach (var pattern in _activePatterns)
 		{
 			

@@ -86,7 +86,7 @@ public class InterfaceControllersModel : MonoBehaviour
         Audio.PlayAction(global::Audio.Action.OnClick);
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            _view.ShowConnectionWindow();
+            _view.ShowConnectionWindow(false);
             return;
         }
         GameCenterWrapper.LeaderboardUIShow();

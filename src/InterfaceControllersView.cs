@@ -265,6 +265,8 @@ public class InterfaceControllersView: MonoBehaviour
 	{
 		_model = GetComponent<InterfaceControllersModel>();
 		_model.Init(this);
+		if (_settingsModel == null)
+			_settingsModel = new GarageSettingsModel(_settingsView, Progress.settings, settings => { });
         MailBtnCheck();
 
 		_currentScene = _mapScene;

@@ -63,6 +63,7 @@ public class LevelGenerator : MonoBehaviour
         // The Trip scene starts here: the level is built from the chosen options, then the race on it.
         Init(Entrance.useGround, Entrance.useDecor, Entrance.useCollectible, Entrance.useObjects, Entrance.useTriggers, Entrance.useEnemies, Entrance.usePrefabs);
         if (Entrance.usePool) { Pool.Init(); NewPool.instance.Init(); }
+        if (Entrance.useRocketsPool) RocketsPool.instance.Init();
         RaceLogic.Init(BuildLevel(Game.CurrentScene, int.Parse(Progress.game.activeLevel.Substring(5))), Entrance.useCar, Entrance.useGUI);
     }
 

@@ -190,6 +190,8 @@ public class Progress : ProgressBase<Progress>
     public class Counter
     {
         public float counter;
+        // Set once the achievement's reward has been taken.
+        public bool isClaimed;
 
         public void IncreaseCounter(float value)
         {

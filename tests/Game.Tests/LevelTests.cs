@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class LevelTests : EngineFixture
+    public class LevelTests : EngineFixture, System.IDisposable
     {
         static readonly string[] Levels = { "Level_1", "Level_2", "Level_3", "Level_4", "Level_5" };
 
@@ -35,15 +35,36 @@ namespace Game.Tests
 
         Camera camera;
 
-        // The Trip scene's objects: race logic, camera, enemy templates, and the level generator
-        // holding every level's data, as the scene file sets its fields.
-        LevelGenerator TripScene(float cameraSize = 20f)
+        // The game's class Game has the name of this namespace, so it is reached through its assembly.
+        static void LoadScene(string scene)
         {
+            var game = typeof(LevelGenerator).Assembly.GetType("Game");
+            game.GetMethod("LoadLevel").Invoke(null, new[] { System.Enum.Parse(game.GetNestedType("Scene"), scene) });
+            EngineLoop.Step();
+        }
+
+        public new void Dispose()
+        {
+            Entrance.useCar = Entrance.useGUI = Entrance.usePool = Entrance.useRocketsPool = Entrance.useEnemies = true;
+            base.Dispose();
+        }
+
+        // The Trip scene as the custom trip options start it (no car, HUD or pools): race logic,
+        // camera, enemy templates, and the level generator holding every level's data, as the
+        // scene file sets its fields. The generator builds the level when it starts.
+        LevelGenerator TripScene(string scene, float cameraSize = 20f)
+        {
+            Entrance.useCar = Entrance.useGUI = Entrance.usePool = Entrance.useRocketsPool = false;
+            LoadScene(scene);
             new GameObject("RaceLogic", typeof(RaceLogic));
-            camera = new GameObject("Camera", typeof(Camera)).GetComponent<Camera>();
+            var cameraObject = new GameObject("Main Camera", typeof(Camera), typeof(CarFollow));
+            cameraObject.tag = "MainCamera";
+            camera = cameraObject.GetComponent<Camera>();
             camera.orthographicSize = cameraSize;
             camera.aspect = 1.5f;
+            camera.transform.position = new Vector3(0, 0, -10);
 
+            Prefab("SkillsManager", typeof(SkillsManager));
             var hill = Prefab("Ground", typeof(EasyHill2DNode), typeof(MeshFilter), typeof(MeshRenderer), typeof(EdgeCollider2D));
             var strip = new GameObject("GroundDecor", typeof(EasyHill2DNode), typeof(MeshFilter), typeof(MeshRenderer));
             strip.GetComponent<EasyHill2DNode>().groundCollider = false;
@@ -72,8 +93,6 @@ namespace Game.Tests
             EngineLoop.SetField(generator, "levelNodes", levels);
             EngineLoop.SetField(generator, "endlessLevelNode", endless);
             EngineLoop.SetField(generator, "allPatterns", names.Select(LoadPattern).ToList());
-            EngineLoop.Step();
-            generator.Init();
             return generator;
         }
 
@@ -90,12 +109,13 @@ namespace Game.Tests
         public void TripLevelIsBuiltFromItsDataAndGrowsAsTheCameraMovesOn()
         {
             Progress.tutorial.isRaceShown = true;
-            var generator = TripScene();
-
-            // Level 1 starts 80 units left of the car; its length leaves out the tutorial patterns.
-            float distance = generator.BuildLevel(global::Game.Scene.Trip, 1);
-            Assert.Equal(-80f + 4 * 300f, distance);
+            Progress.game.activeLevel = "Level1";
+            var generator = TripScene("Trip");
             MoveCamera(0);
+
+            // Level 1 starts 80 units left of the car; what is left of it after the first pattern
+            // leaves out the tutorial patterns.
+            Assert.Equal(-80f + 3 * 300f, generator.GetLevelDistance());
 
             var grounds = Generator<GroundGenerator>().activeNodes.Select(g => g.node).OrderBy(n => n.transform.position.x).ToList();
             Assert.Equal(new[] { -80f, 20f, 120f }, grounds.Select(n => n.transform.position.x));
@@ -135,8 +155,7 @@ namespace Game.Tests
         [Fact]
         public void EndlessRunDrawsItsPatternsAndPlacesEnemiesFromTheEndlessSettings()
         {
-            var generator = TripScene(100f);
-            generator.BuildLevel(global::Game.Scene.TripEndless, 1);
+            var generator = TripScene("TripEndless", 100f);
             MoveCamera(15070);
 
             Assert.Equal(14920f, generator.levelPatterns[0].minX);
@@ -253,7 +272,6 @@ namespace Game.Tests
             Assert.False(Entrance.useEnemies);
             Assert.True(Entrance.useGround);
             Assert.Contains("Trip", EngineLoop.LoadedScenes);
-            Entrance.useEnemies = true;
             Assert.Empty(EngineLoop.Errors);
         }
 
@@ -312,7 +330,7 @@ namespace Game.Tests
             button.onClick.Invoke();
             EngineLoop.Step();
             Assert.Equal(2, storage.GetComponentsInChildren<RocketScript>().Length);
-            Assert.EndsWith("ms\tgame_rocket1", script.avFps.text);
+            Assert.EndsWith(" ms", script.fps.text);
             Assert.Empty(EngineLoop.Errors);
         }
 

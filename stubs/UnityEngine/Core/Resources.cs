@@ -39,6 +39,7 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, List<Object>> cache = new Dictionary<string, List<Object>>();
         static readonly string[] textExtensions = { ".xml", ".txt", ".json", ".bytes" };
+        static readonly Dictionary<string, Type> artExtensions = new Dictionary<string, Type> { { ".mat", typeof(Material) }, { ".png", typeof(Texture2D) } };
 
         internal static string Normalize(string path) { return path.Replace('\\', '/').Trim('/'); }
 
@@ -56,6 +57,12 @@ namespace UnityEngine
 
             Object made = FromFile(path, type);
             string shortName = path.Substring(path.LastIndexOf('/') + 1);
+            if (made == null && type == typeof(Object))
+            {
+                // Art shipped as a blank placeholder file: its extension tells the asset's type.
+                foreach (var art in artExtensions)
+                    if (File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", path) + art.Key)) type = art.Value;
+            }
             if (made == null)
             {
                 if (type == typeof(Object) || type == typeof(GameObject))
