@@ -33,7 +33,7 @@ public static class Program
 		EngineLoop.SetField(view, "_boxMovementAnimation", Child<Animation>(canvas, "BoxMovement"));
 		canvas.SetActive(true);
 
-		while (bar.fillAmount < 1f)
+		while (percent.text != "100%")
 		{
 			EngineLoop.Step();
 		}

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Every test starts from a clean engine: no objects, time 0, and its own empty save folder.
+	// Every test starts from a clean engine (no objects, time 0) and a new player with its own empty save folder.
 	public abstract class EngineFixture : IDisposable
 	{
 		protected readonly string SaveFolder;
@@ -19,6 +19,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", SaveFolder);
 			EngineLoop.LogToConsole = false;
 			EngineLoop.Reset();
+			Progress.Load();
 		}
 
 		public void Dispose()

@@ -24,21 +24,25 @@ namespace Game.Tests
             timers.timeNeededForHidden = 600;
         }
 
+        // No script may have failed in a frame (the engine logs what Unity would print).
         public new void Dispose()
         {
             AdvertWrapper.TestVideoWatched = false;
-            System.IO.File.AppendAllLines("/tmp/playroom-build/errors.txt", EngineLoop.Errors.Select(e => GetType().Name + ": " + e.Split('\n')[0] + " | " + string.Join(" / ", e.Split('\n').Skip(1).Take(3))));
             // Their OnDisable takes them off the game's static events.
             foreach (var root in roots)
                 root.SetActive(false);
+            var errors = EngineLoop.Errors.ToList();
             base.Dispose();
+            Assert.Empty(errors);
         }
 
         static GameObject Go(string name, Transform parent, params Type[] components)
         {
-            var go = new GameObject(name, components);
+            var go = new GameObject(name);
             if (parent != null)
                 go.transform.SetParent(parent, false);
+            foreach (var component in components)
+                go.AddComponent(component);
             return go;
         }
 

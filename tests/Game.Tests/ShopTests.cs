@@ -28,6 +28,8 @@ namespace Game.Tests
         public new void Dispose()
         {
             InterfaceControllersView.OnNotEnoughtCurrencyAct -= countNotEnough;
+            Entrance.isTestLevel = false;
+            Entrance.testCarIndex = -1;
             base.Dispose();
         }
 
@@ -148,6 +150,7 @@ namespace Game.Tests
                 ("_upgradesPanelAnimation", page.AddComponent<Animation>()));
             page.SetActive(true);
             EngineLoop.Run(0.1f);
+            Assert.Empty(EngineLoop.Errors);
         }
 
         NewGarageCarContainer SlotOf(string car)
@@ -178,6 +181,111 @@ namespace Game.Tests
             ProgressBase<Progress>.Load();
             Assert.True(Progress.game.carsBought["Anihilator"]);
             Assert.Equal(1000, Progress.game.currency);
+        }
+
+        [Fact]
+        public void CarRules_TooFewCoinsOpensTheShopPath_PremiumCarStaysLockedWhileBillingIsUnpaid()
+        {
+            GaragePage();
+            Progress.game.currency = 4999;
+            Click(SlotOf("Anihilator")._buttonBuy);
+            Assert.Equal(4999, Progress.game.currency);
+            Assert.False(Progress.game.carsBought["Anihilator"]);
+            Assert.Equal(1, notEnoughCoins);
+
+            // After its test drive a premium car's buy button goes to the store.
+            Progress.game.testDriveFury = true;
+            Click(carsView.GetComponentsInChildren<Button>(true).First(b => b.name == "Right"));
+            Purchaser.Attempts.Clear();
+            Click(SlotOf("DarkFury")._buttonBuy);
+            Assert.Equal(new[] { Purchaser.darkfury }, Purchaser.Attempts);
+            Assert.False(Progress.game.carsBought["DarkFury"]);
+            Assert.Equal("Alligator", Progress.game.activeBobCar);
+
+            try
+            {
+                Purchaser.TestStorePays = true;
+                Click(SlotOf("DarkFury")._buttonBuy);
+                Assert.True(Progress.game.carsBought["DarkFury"]);
+                Assert.Equal("DarkFury", Progress.game.activeBobCar);
+            }
+            finally { Purchaser.TestStorePays = false; }
+        }
+
+        [Fact]
+        public void J21_BuyACarUpgrade()
+        {
+            Progress.achievements.CurrentAchName2 = AchievementsNew_Config.instance.Achievs[4].Name;
+            GaragePage();
+            Progress.game.currency = 1000;
+            var armor = Upgrade(NewGarageUpgradesModel.UpgradeType.Armor);
+            Assert.True(upgradesView.IsOpened());
+            Assert.Equal("300", armor._textPrice.text);
+
+            Click(armor._buttonUpgrade);
+
+            Assert.Equal(700, Progress.game.currency);
+            Assert.Equal(1, Progress.cars[0].armorActLev);
+            Assert.Equal("600", armor._textPrice.text);
+            Assert.Equal(new[] { true, false, false, false, false }, armor._goldStarsList.Select(star => star.activeSelf));
+            Assert.Equal(1f, Progress.achievements.CounterAch2);
+            Assert.Equal(1f, Progress.achievements.Mechanic.counter);
+
+            ProgressBase<Progress>.Save();
+            ProgressBase<Progress>.Load();
+            Assert.Equal(1, Progress.cars[0].armorActLev);
+            Assert.Equal(700, Progress.game.currency);
+        }
+
+        NewGarageUpgradeContainer Upgrade(NewGarageUpgradesModel.UpgradeType type)
+        {
+            return upgradesView.GetContainers().Select(u => u.container).First(c => c.currentType == type);
+        }
+
+        [Fact]
+        public void UpgradeRules_TooFewCoinsOrLastLevelBuysNothing()
+        {
+            Progress.cars[0].ramActLev = 4;
+            GaragePage();
+            Progress.game.currency = 1000;
+            var wheels = Upgrade(NewGarageUpgradesModel.UpgradeType.Wheels);
+            var ram = Upgrade(NewGarageUpgradesModel.UpgradeType.Ram);
+
+            Progress.game.currency = 249;
+            Click(wheels._buttonUpgrade);
+            Assert.Equal(249, Progress.game.currency);
+            Assert.Equal(0, Progress.cars[0].wheelsActLev);
+            Assert.Equal(1, notEnoughCoins);
+
+            Progress.game.currency = 5000;
+            Tap(ram._buttonUpgrade);
+            Assert.Equal(1800, Progress.game.currency);
+            Assert.Equal(5, Progress.cars[0].ramActLev);
+            Assert.Equal("MAX", ram._textPrice.text);
+            Assert.False(ram._buttonUpgrade.interactable);
+
+            Tap(ram._buttonUpgrade);
+            Assert.Equal(1800, Progress.game.currency);
+            Assert.Equal(5, Progress.cars[0].ramActLev);
+        }
+
+        [Fact]
+        public void J22_TestDriveAPremiumCar()
+        {
+            GaragePage();
+            Click(SlotOf("Bike")._buttonBuy);
+            EngineLoop.Step();
+
+            Assert.Equal("Trip", EngineLoop.LoadedScenes.Last());
+            Assert.True(Progress.game.testDrivebike);
+            var race = new GameObject("RaceLogic");
+            race.SetActive(false);
+            Assert.Equal(2, race.AddComponent<RaceLogic>().GetCarNumberByName());
+
+            ProgressBase<Progress>.Load();
+            Assert.True(Progress.game.testDrivebike);
+            Assert.False(Progress.game.carsBought["Bike"]);
+            Assert.Equal("Alligator", Progress.game.activeBobCar);
         }
     }
 }
