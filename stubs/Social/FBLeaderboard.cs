@@ -3,6 +3,7 @@
 // incoming requests those in requests, non-playing friends those in friendsNotFromGame. What the game sends is recorded.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Lorvizo.Social
 {
@@ -37,8 +38,23 @@ namespace Lorvizo.Social
             public string[] To;
         }
 
-        // A successful login reports the login, then the friends' scores, then the requests, then the avatars.
+        // As with the SDK's login dialog, the answer comes on the next frame, so callers may subscribe after asking.
         public static void LogIn()
+        {
+            new GameObject("FBLoginDialog").AddComponent<LoginDialog>();
+        }
+
+        class LoginDialog : MonoBehaviour
+        {
+            void Update()
+            {
+                Destroy(gameObject);
+                FinishLogIn();
+            }
+        }
+
+        // A successful login reports the login, then the friends' scores, then the requests, then the avatars.
+        static void FinishLogIn()
         {
             if (TestAccount == null)
             {

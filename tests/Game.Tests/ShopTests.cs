@@ -195,7 +195,6 @@ namespace Game.Tests
 
             // After its test drive a premium car's buy button goes to the store.
             Progress.game.testDriveFury = true;
-            Click(carsView.GetComponentsInChildren<Button>(true).First(b => b.name == "Right"));
             Purchaser.Attempts.Clear();
             Click(SlotOf("DarkFury")._buttonBuy);
             Assert.Equal(new[] { Purchaser.darkfury }, Purchaser.Attempts);
@@ -286,6 +285,148 @@ namespace Game.Tests
             Assert.True(Progress.game.testDrivebike);
             Assert.False(Progress.game.carsBought["Bike"]);
             Assert.Equal("Alligator", Progress.game.activeBobCar);
+        }
+
+        static readonly string[] Guns = { "Rambow", "Blaster", "Shotgun", "Scuzi", "MP3", "Oneshot", "Peacesmacker" };
+        static readonly string[] Suits = { "GIJoe", "Afro", "BoyScout", "Tank", "UltraForce", "Rasta", "Punk", "Amigo" };
+
+        OfficeGunsView gunsView;
+        Button buttonSuits, buttonGuns, suitNext, suitBuy, suitEquip;
+        Text suitPrice;
+        Dictionary<string, GameObject> bobGuns, bobSuits;
+
+        OfficeGunContainer GunSlot(Transform parent, int i)
+        {
+            var slot = Ui<OfficeGunContainer>("GunSlot" + i, parent);
+            var t = slot.transform;
+            slot.descriptionPanel = Obj("Description", t);
+            slot._goldStarsList = new GameObject[0];
+            slot.types = Guns.Select(g => new OfficeGunContainer.ItemType { name = g, items = new[] { Obj(g, t) } }).ToArray();
+            var buy = Ui<Button>("Buy", t);
+            Set(slot, ("_buttonBuy", buy), ("_buttonEquip", Ui<Button>("Equip", t)), ("_buttonUnequip", Ui<Button>("Unequip", t)),
+                ("_buttonInfo", Ui<Button>("Info", t)), ("_textPrice", Ui<Text>("Price", buy.transform)),
+                ("_coinGameObject", Obj("Coin", t)), ("_coinBuyGameObject", Obj("CoinBuy", t)),
+                ("_boughtGunPanel", Obj("Bought", t)), ("_equipedGunPanel", Obj("Equiped", t)),
+                ("_upgradeAnimation", Ui<Animation>("UpgradeAnim", t)));
+            return slot;
+        }
+
+        static Button SlotButton(OfficeGunContainer slot, string name)
+        {
+            return slot.GetComponentsInChildren<Button>(true).First(b => b.name == name);
+        }
+
+        OfficeGunContainer GunSlotOf(string gun)
+        {
+            return gunsView.GetContainers().First(c => c.types.First(t => t.name == gun).items[0].activeSelf);
+        }
+
+        // The Map scene's office page: its view and model, the guns panel with five slots, the suits
+        // panel, and Bob in the shop with his guns, suit skins and thought cloud.
+        void OfficePage()
+        {
+            new GameObject("InterfaceControllers", typeof(InterfaceControllersModel));
+            var page = Obj("Office");
+            page.SetActive(false);
+            new GameObject("GunsModel", typeof(OfficeGunsModel)).transform.SetParent(page.transform);
+            new GameObject("SuitsModel", typeof(OfficeSuitsModel)).transform.SetParent(page.transform);
+
+            var bob = Obj("Bob", page.transform);
+            var skiner = bob.AddComponent<Car2DAnimatorSkiner>();
+            bobGuns = Guns.ToDictionary(g => g, g => Obj(g, bob.transform));
+            skiner.gunsSets = Guns.Select(g => new Car2DAnimatorSkiner.SuitSet { name = g, gameObjects = new[] { bobGuns[g] } }).ToArray();
+            var shopSkiner = bob.AddComponent<PlayerShopSkiner>();
+            shopSkiner.disabledSkin = Ui<PlayerSuitSkin>("NoSuit", bob.transform);
+            shopSkiner.disabledSkin.skins = new[] { Obj("Silhouette", bob.transform) };
+            shopSkiner._playerSkins = bob.AddComponent<PlayerSkinsContainer>();
+            bobSuits = Suits.ToDictionary(name => name, name => Obj(name, bob.transform));
+            shopSkiner._playerSkins.playerSkins = Suits.Select(name => new PlayerSkinsContainer.PlayerSkin { name = name, skin = bobSuits[name].AddComponent<PlayerSuitSkin>() }).ToList();
+            var thoughts = Obj("Thoughts", bob.transform).AddComponent<OfficeBobThoughts>();
+            Set(thoughts, ("_animation", thoughts.gameObject.AddComponent<Animation>()));
+            thoughts.types = Suits.Select(name => new OfficeBobThoughts.OfficeBobSuitThought { type = name, cloud = Obj("Cloud" + name, thoughts.transform) }).ToList();
+
+            var gunsPanel = Obj("GunsPanel", page.transform);
+            gunsView = gunsPanel.AddComponent<OfficeGunsView>();
+            Set(gunsView, ("_gunsPanel", Obj("Guns", gunsPanel.transform)), ("_bobSkiner", skiner),
+                ("_buttonNext", Ui<Button>("Next", gunsPanel.transform)), ("_buttonPrevious", Ui<Button>("Previous", gunsPanel.transform)),
+                ("_containers", Enumerable.Range(0, 5).Select(i => GunSlot(gunsPanel.transform, i)).ToList()));
+
+            var suitsPanel = Obj("SuitsPanel", page.transform);
+            var suitsView = suitsPanel.AddComponent<OfficeSuitsView>();
+            suitNext = Ui<Button>("Next", suitsPanel.transform);
+            suitBuy = Ui<Button>("Buy", suitsPanel.transform);
+            suitEquip = Ui<Button>("Equip", suitsPanel.transform);
+            suitPrice = Ui<Text>("Price", suitBuy.transform);
+            Set(suitsView, ("_suitsPanel", Obj("Suits", suitsPanel.transform)), ("_buttonNext", suitNext),
+                ("_buttonPrevious", Ui<Button>("Previous", suitsPanel.transform)), ("_buttonBuy", suitBuy), ("_buttonEquip", suitEquip),
+                ("_equipedPanel", Obj("Equiped", suitsPanel.transform)), ("_textPrice", suitPrice),
+                ("_coinGameObject", Obj("Coin", suitsPanel.transform)), ("_playerSkiner", shopSkiner), ("_bobThoughts", thoughts));
+
+            var tutorial = Obj("Tutorial", page.transform).AddComponent<TutorialMarket>();
+            tutorial.bobAnim = Ui<Animation>("TutorialBob", tutorial.transform);
+            tutorial.bobOfficeAnim = Ui<Animation>("TutorialOfficeBob", tutorial.transform);
+
+            page.AddComponent<OfficeModel>();
+            var office = page.AddComponent<OfficeView>();
+            buttonSuits = Ui<Button>("ButtonSuits", page.transform);
+            buttonGuns = Ui<Button>("ButtonGuns", page.transform);
+            office.tutorial = tutorial;
+            Set(office, ("_buttonSuits", buttonSuits), ("_buttonGuns", buttonGuns),
+                ("_imageButtonSuits", Ui<Image>("ImageSuits", page.transform)), ("_imageButtonGuns", Ui<Image>("ImageGuns", page.transform)),
+                ("_suitsPanelObject", suitsPanel), ("_gunsPanelObject", gunsPanel), ("_suitsView", suitsView), ("_gunsView", gunsView));
+            page.SetActive(true);
+            EngineLoop.Run(0.1f);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void J23_BuyEquipAndUnequipAGun_BrowseAndBuySuits()
+        {
+            OfficePage();
+            Progress.game.currency = 2000;
+            Progress.game.silverKeys = 5;
+            Assert.True(gunsView.IsOpened());
+
+            var rambow = GunSlotOf("Rambow");
+            Click(SlotButton(rambow, "Buy"));
+            Assert.Equal(1500, Progress.game.currency);
+            Assert.True(Progress.Player.boughtGuns["Rambow"]);
+            Assert.Equal("Rambow", Progress.Player.activeBobGun);
+            Assert.True(bobGuns["Rambow"].activeSelf);
+
+            Click(SlotButton(rambow, "Unequip"));
+            Assert.Equal(ShopManager.instance.startingGun, Progress.Player.activeBobGun);
+            Assert.Equal(-1, Progress.Player.activeGun);
+            Assert.False(bobGuns["Rambow"].activeSelf);
+            Click(SlotButton(rambow, "Equip"));
+            Assert.Equal("Rambow", Progress.Player.activeBobGun);
+            Assert.Equal(0, Progress.Player.activeGun);
+
+            // Oneshot opens for five silver keys; it is on screen after one scroll.
+            Click(gunsView.GetComponentsInChildren<Button>(true).First(b => b.name == "Next"));
+            Click(SlotButton(GunSlotOf("Oneshot"), "Buy"));
+            Assert.Equal(0, Progress.game.silverKeys);
+            Assert.Equal(1500, Progress.game.currency);
+            Assert.True(Progress.Player.boughtGuns["Oneshot"]);
+
+            Click(buttonSuits);
+            Assert.Equal(0, suitBuy.gameObject.activeSelf ? 1 : 0);
+            Assert.True(bobSuits["GIJoe"].activeSelf);
+            Click(suitNext);
+            Assert.Equal("1500", suitPrice.text);
+            Assert.True(bobSuits["Afro"].activeSelf);
+            Click(suitBuy);
+            Assert.Equal(0, Progress.game.currency);
+            Assert.True(Progress.Player.boughtSuits["Afro"]);
+            Assert.Equal("Afro", Progress.Player.activeBobSuit);
+            Assert.Equal(2, Progress.Player.activeSuit);
+
+            // Back on the guns, Bob in the shop wears the active suit and gun.
+            Click(buttonGuns);
+            Assert.True(bobSuits["Afro"].activeSelf);
+            Assert.False(bobSuits["GIJoe"].activeSelf);
+            Assert.True(bobGuns["Oneshot"].activeSelf);
+            Assert.Equal(new[] { "Oneshot" }, Guns.Where(g => bobGuns[g].activeSelf));
         }
     }
 }

@@ -55,6 +55,7 @@ namespace Game.Tests
             FBLeaderboard.users.AddRange(friends);
             FBLeaderboard.TestAccount = new FBUser { userID = "1000", username = "Me", score = 400 };
             FBLeaderboard.LogIn();
+            EngineLoop.Step();
         }
 
         static FBRequest Request(FBUser from, Kind kind) { return new FBRequest { FromId = from.userID, FromName = from.username, ActionType = kind }; }
@@ -236,6 +237,7 @@ namespace Game.Tests
             var own = Assert.Single(Children(list.transform));
             Assert.Equal("400", own.transform.Find("Friend/Score").GetComponent<Text>().text);
             login.onClick.Invoke();
+            EngineLoop.Step();
             Assert.True(FBLeaderboard.IsUserLoggedIn);
 
             invite.onClick.Invoke();
