@@ -30,6 +30,9 @@ namespace Game.Tests
             InterfaceControllersView.OnNotEnoughtCurrencyAct -= countNotEnough;
             Entrance.isTestLevel = false;
             Entrance.testCarIndex = -1;
+            // Leaving the scene: its objects go, and with them their static subscriptions.
+            foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>())
+                if (t != null && t.parent == null) UnityEngine.Object.DestroyImmediate(t.gameObject);
             base.Dispose();
         }
 
@@ -410,7 +413,7 @@ namespace Game.Tests
             Assert.True(Progress.Player.boughtGuns["Oneshot"]);
 
             Click(buttonSuits);
-            Assert.Equal(0, suitBuy.gameObject.activeSelf ? 1 : 0);
+            Assert.False(suitBuy.gameObject.activeSelf);
             Assert.True(bobSuits["GIJoe"].activeSelf);
             Click(suitNext);
             Assert.Equal("1500", suitPrice.text);
@@ -428,5 +431,147 @@ namespace Game.Tests
             Assert.True(bobGuns["Oneshot"].activeSelf);
             Assert.Equal(new[] { "Oneshot" }, Guns.Where(g => bobGuns[g].activeSelf));
         }
+
+        [Fact]
+        public void OfficeRules_TooFewCoinsBuysNothing_KeysOpenASuit()
+        {
+            OfficePage();
+            Progress.game.currency = 499;
+            Click(SlotButton(GunSlotOf("Rambow"), "Buy"));
+            Assert.False(Progress.Player.boughtGuns["Rambow"]);
+
+            Click(buttonSuits);
+            Click(suitNext);
+            Click(suitBuy);
+            Assert.False(Progress.Player.boughtSuits["Afro"]);
+            Assert.Equal(499, Progress.game.currency);
+            Assert.Equal(2, notEnoughCoins);
+
+            // Rasta opens for three golden keys.
+            Progress.game.goldenKeys = 3;
+            for (int i = 0; i < 4; i++) Click(suitNext);
+            Assert.Equal("UNLOCK", suitPrice.text);
+            Click(suitBuy);
+            Assert.Equal(0, Progress.game.goldenKeys);
+            Assert.Equal(499, Progress.game.currency);
+            Assert.Equal("Rasta", Progress.Player.activeBobSuit);
+            Assert.True(bobSuits["Rasta"].activeSelf);
+        }
+
+        InterfaceControllersModel controllers;
+        List<Button> coinPacks, fuelPacks;
+        List<Text> coinPrices;
+        Button fuelForVideo, fuelPage, coinsPage;
+        GameObject coinsContent, fuelContent, videoBlocked;
+
+        static List<T> Many<T>(string name, Transform parent, int count) where T : Component
+        {
+            return Enumerable.Range(0, count).Select(i => Ui<T>(name + i, parent)).ToList();
+        }
+
+        // The map's menu controller, and the fuel shop canvas that its button loads additively.
+        void FuelShop()
+        {
+            controllers = new GameObject("InterfaceControllers", typeof(InterfaceControllersModel)).GetComponent<InterfaceControllersModel>();
+            var menu = Obj("Menu");
+            menu.SetActive(false);
+            var menuView = menu.AddComponent<InterfaceControllersView>();
+            Set(menuView, ("_shadesContainer", Obj("Shades")));
+            controllers.Init(menuView);
+
+            var canvas = Obj("GetCoinsAndFuelCanvas");
+            var t = canvas.transform;
+            var view = canvas.AddComponent<GetCoinsAndFuelView>();
+            coinPacks = Many<Button>("CoinPack", t, 5);
+            fuelPacks = Many<Button>("FuelPack", t, 5);
+            coinPrices = Many<Text>("CoinPrice", t, 5);
+            fuelForVideo = Ui<Button>("FuelForVideo", t);
+            fuelPage = Ui<Button>("FuelPage", t);
+            coinsPage = Ui<Button>("CoinsPage", t);
+            coinsContent = Obj("Coins", t);
+            fuelContent = Obj("Fuel", t);
+            videoBlocked = Obj("VideoBlocked", t);
+            Set(view, ("_currencyBtns", coinPacks), ("_fuelBtns", fuelPacks),
+                ("_currencyText", Many<Text>("Coins", t, 1)), ("_fuelText", Many<Text>("FuelCount", t, 1)),
+                ("_mainPanel", Obj("Main", t)), ("_currencyContent", coinsContent), ("_fuelContent", fuelContent),
+                ("_noVideoPanel", Obj("NoVideo", t)), ("_closeVideoBtn", Ui<Button>("CloseVideo", t)),
+                ("_getFuelForAdvert", fuelForVideo), ("_getFuelForAdvertBlocked", videoBlocked), ("_timeForAdvert", Ui<Text>("VideoTime", t)),
+                ("_currencyBtn", coinsPage), ("_fuelBtn", fuelPage),
+                ("_closeBtnFuel", Ui<Button>("CloseFuel", t)), ("_closeBtnCurrency", Ui<Button>("CloseCoins", t)),
+                ("_fuelTimerBtn", Ui<Button>("FuelTimer", t)), ("_fuelTimerText", Ui<Text>("FuelTimerText", t)),
+                ("_infinityFuelIcons", Many<Image>("Infinity", t, 1)), ("firstItemCoinImage", Obj("FirstCoin", t)),
+                ("lastItemCoinImage", Obj("LastCoin", t)), ("_energyFill", Ui<Image>("EnergyFill", t)),
+                ("_currencyBenefit", Many<Text>("CoinBenefit", t, 5)), ("_currencyValues", Many<Text>("CoinValue", t, 5)),
+                ("_currencyPrices", coinPrices), ("_fuelBenefits", Many<Text>("FuelBenefit", t, 4)),
+                ("_fuelValues", Many<Text>("FuelValue", t, 4)), ("_fuelPrices", Many<Text>("FuelPrice", t, 5)),
+                ("_animationS", Ui<Animation>("AnimS", t)), ("_animationT", Ui<Animation>("AnimT", t)));
+            EngineLoop.Step();
+        }
+
+        void OpenFuelShop()
+        {
+            controllers.OnButtonAddFuelClick();
+            EngineLoop.Run(0.05f);
+            Assert.Equal("GetCoinsAndFuel", EngineLoop.LoadedScenes.Last());
+            Assert.True(fuelContent.activeSelf);
+        }
+
+        [Fact]
+        public void J24_BuyFuelWithCoins_SeeCoinPacks_GetFuelForAVideo()
+        {
+            FuelShop();
+            Progress.game.currency = 1500;
+            Progress.gameEnergy.energy = 0;
+            GameEnergy.Reset();
+            OpenFuelShop();
+
+            Click(fuelPacks[2]);
+            Assert.Equal(500, Progress.game.currency);
+            Assert.Equal(12, GameEnergy.GetEnergy);
+
+            Click(coinsPage);
+            Assert.True(coinsContent.activeSelf);
+            Assert.Equal(new[] { "$0.99", "$2.99", "$5.99", "$11.99", "$24.99" }, coinPrices.Select(p => p.text));
+            Purchaser.Attempts.Clear();
+            Click(coinPacks[0]);
+            Assert.Equal(new[] { Purchaser.Rubies1 }, Purchaser.Attempts);
+            Assert.Equal(500, Progress.game.currency);
+
+            Click(fuelPage);
+            try
+            {
+                AdvertWrapper.TestVideoWatched = true;
+                Click(fuelForVideo);
+            }
+            finally { AdvertWrapper.TestVideoWatched = false; }
+            Assert.Equal(13, GameEnergy.GetEnergy);
+            EngineLoop.Step();
+            Assert.False(fuelForVideo.gameObject.activeSelf);
+            Assert.True(videoBlocked.activeSelf);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void FuelRules_TooFewCoinsShowsCoinPacks_UnwatchedVideoAndUnpaidStoreGiveNothing()
+        {
+            FuelShop();
+            Progress.game.currency = 999;
+            Progress.gameEnergy.energy = 1;
+            GameEnergy.Reset();
+            OpenFuelShop();
+
+            Click(fuelPacks[2]);
+            Assert.Equal(999, Progress.game.currency);
+            Assert.Equal(1, GameEnergy.GetEnergy);
+            Assert.True(coinsContent.activeSelf);
+            Assert.False(fuelContent.activeSelf);
+
+            Click(fuelPage);
+            Click(fuelForVideo);
+            Click(fuelPacks[4]);
+            Assert.Equal(1, GameEnergy.GetEnergy);
+            Assert.False(Progress.gameEnergy.isInfinite);
+        }
+        [Fact] public void Tmp() { GaragePage(); OfficePage(); Dispose(); Assert.Equal(1, NewGarageCarsModel.OnSomethingClick.GetInvocationList().Length); Assert.Equal(1, OfficeSuitsModel.OnSomethingClick.GetInvocationList().Length); Assert.Equal(1, OfficeGunsModel.OnSomethingClick.GetInvocationList().Length); Assert.Equal(1, NewGarageView.OnUpgradeClickAct.GetInvocationList().Length); }
     }
 }

@@ -64,14 +64,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J1_WithoutATapThePreloaderLeavesAfterItsDelay_EscapeQuits()
+		public void J1_WithoutATapThePreloaderLeavesAfterItsDelay_EscapeQuitsAndSaves()
 		{
 			BuildPreloader();
 			EngineLoop.Run(3f);
 			Assert.NotEqual("Comics", Application.loadedLevelName);
+			Progress.game.candy = 7;
 			EngineLoop.PressKey(KeyCode.Escape);
 			EngineLoop.Run(0.1f);
 			Assert.True(EngineLoop.QuitRequested);
+			Progress.game.candy = 0;
+			Progress.Load();
+			Assert.Equal(7, Progress.game.candy);
 			EngineLoop.Run(3.5f);
 			Assert.Equal("Comics", Application.loadedLevelName);
 		}

@@ -33,6 +33,8 @@ namespace UnityEngine
         {
             EngineLoop.QuitRequested = true;
             Debug.Log("Application.Quit");
+            foreach (MonoBehaviour mb in EngineLoop.behaviours.ToArray())
+                if (mb) Messages.Call(mb, "OnApplicationQuit");
         }
     }
 }
