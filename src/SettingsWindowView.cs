@@ -1,4 +1,5 @@
 using System;
+using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,11 +19,41 @@ public class SettingsWindowView : MonoBehaviour
     [SerializeField]
     private Button _buttonClose;
 
+    /// <summary>
+    /// One entry per language the player can pick; each holds its language code.
+    /// </summary>
+    [SerializeField]
+    private SettingsLanguageContainer[] _languages;
+
     private Action _onClose;
 
     private void OnEnable()
     {
         _buttonClose.onClick.AddListener(Close);
+        ShowLanguages();
+    }
+
+    /// <summary>
+    /// The current language is shown as chosen; the others offer their choose button.
+    /// </summary>
+    private void ShowLanguages()
+    {
+        foreach (var language in _languages)
+        {
+            language.Setup(language.currentLanguage, OnLanguageClick);
+            if (language.currentLanguage == LanguageManager.Instance.CurrentLanguage)
+                language.Enable();
+            else
+                language.Disable();
+        }
+    }
+
+    private void OnLanguageClick(string language)
+    {
+        LanguageManager.Instance.ChangeLanguage(language);
+        ShowLanguages();
+        if (SettingsWindowModel.changeLanguage != null)
+            SettingsWindowModel.changeLanguage();
     }
 
     private void OnDisable()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CompleteProject;
-using Lorvizo.InAppPurchases;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -572,6 +571,5 @@ namespace Game.Tests
             Assert.Equal(1, GameEnergy.GetEnergy);
             Assert.False(Progress.gameEnergy.isInfinite);
         }
-        [Fact] public void Tmp() { GaragePage(); OfficePage(); Dispose(); Assert.Equal(1, NewGarageCarsModel.OnSomethingClick.GetInvocationList().Length); Assert.Equal(1, OfficeSuitsModel.OnSomethingClick.GetInvocationList().Length); Assert.Equal(1, OfficeGunsModel.OnSomethingClick.GetInvocationList().Length); Assert.Equal(1, NewGarageView.OnUpgradeClickAct.GetInvocationList().Length); }
     }
 }
