@@ -63,7 +63,10 @@ public class OfficeSuitsView : MonoBehaviour
         }
 
         SetBobSuit(suit.name);
-        _bobThoughts.ChangeThought(suit.name, true);
+        if (IsOpened())
+        {
+            _bobThoughts.ChangeThought(suit.name, true);
+        }
     }
 
     public void SetBobSuit(string type)

@@ -251,7 +251,7 @@ public class Progress : ProgressBase<Progress>
     {
         public string activeBobGun = string.Empty;
         public string activeBobSuit = string.Empty;
-        // Positions in the office lists; -1 means the starting one.
+        // activeGun is the position in the office gun list, -1 for the starting gun; activeSuit counts from 1 in shop order, 0 for no suit.
         public int activeGun = -1;
         public int activeSuit;
         public Dict<bool> boughtGuns = new Dict<bool>();

@@ -29,9 +29,6 @@ namespace Game.Tests
             InterfaceControllersView.OnNotEnoughtCurrencyAct -= countNotEnough;
             Entrance.isTestLevel = false;
             Entrance.testCarIndex = -1;
-            // Leaving the scene: its objects go, and with them their static subscriptions.
-            foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>())
-                if (t != null && t.parent == null) UnityEngine.Object.DestroyImmediate(t.gameObject);
             base.Dispose();
         }
 
@@ -248,7 +245,6 @@ namespace Game.Tests
         {
             Progress.cars[0].ramActLev = 4;
             GaragePage();
-            Progress.game.currency = 1000;
             var wheels = Upgrade(NewGarageUpgradesModel.UpgradeType.Wheels);
             var ram = Upgrade(NewGarageUpgradesModel.UpgradeType.Ram);
 
