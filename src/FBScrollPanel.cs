@@ -27,6 +27,9 @@ public class FBScrollPanel : MonoBehaviour, IEndDragHandler, IDragHandler
     void OnEnable()
     {
         _panelText.gameObject.SetActive(false);
+        FBLeaderboard.OnUserLoggedIn += OnUserLoggenIn;
+        FBLeaderboard.OnScoresLoaded += OnScoresLoaded;
+        FBLeaderboard.OnRequestComplete += OnRequestComplete;
         if (btnLogin != null)
         {
             btnLogin.onClick.AddListener(() =>

@@ -219,7 +219,11 @@ namespace Game.Tests
 
             var menu = UI<FBScrollPanel>("MenuFriends");
             Button login = UI<Button>("Login"), invite = UI<Button>("Invite");
-            Set(menu, ("content", Node("Content", menu.transform)), ("playerPrefab", Node("Player", null)), ("scrollHandle", UI<Image>("Handle")),
+            var menuRow = Row("Player", "Number", "Name", "Distance");
+            UI<Button>("send_btn", menuRow.transform);
+            Node("send_enable", menuRow.transform);
+            var menuList = Node("Content", menu.transform);
+            Set(menu, ("content", menuList), ("playerPrefab", menuRow), ("scrollHandle", UI<Image>("Handle")),
                 ("_panelText", UI<Text>("PanelText")), ("btnLogin", login), ("btnInvite", invite), ("btnLoginTutorial", UI<Button>("LoginTutorial")));
 
             var result = UI<FacebookResultPanel>("ResultFriends");
@@ -239,9 +243,8 @@ namespace Game.Tests
             login.onClick.Invoke();
             EngineLoop.Step();
             Assert.True(FBLeaderboard.IsUserLoggedIn);
-
-            invite.onClick.Invoke();
-            Assert.Equal(new[] { "1001", "1003" }, Assert.Single(FBLeaderboard.Sent).To);
+            Assert.False(login.gameObject.activeSelf);
+            Assert.Equal(new[] { "Cid", "Ann", "Me", "Bob" }, Children(menuList.transform).Select(r => Text(r, "Name")));
 
             EngineLoop.Run(0.1f); // the result panel sees the login, waits for the pictures and lists the friends, best first
             var rows = Children(list.transform).Select(g => g.GetComponent<FacebookResultPanelItem>()).ToList();
@@ -254,6 +257,11 @@ namespace Game.Tests
             Assert.Equal(new[] { "1003" }, FBLeaderboard.Sent.Last().To);
             Assert.False(rows[0]._buttonSend.gameObject.activeSelf);
             Assert.False(FBMail.CanSendToUser("1003"));
+
+            // The menu's "send to all" skips whoever had a gift today.
+            invite.onClick.Invoke();
+            Assert.Equal(new[] { "1001" }, FBLeaderboard.Sent.Last().To);
+            Assert.False(FBMail.CanSendToUser("1001"));
 
             rows.Last().transform.Find("Invite").GetComponent<Button>().onClick.Invoke();
             Assert.Equal(1, FBLeaderboard.Invites);

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.AudioSource and AudioClip: a source keeps its settings and is "playing" from Play until Stop or Pause; no sound.
+// Stand-in for Unity's UnityEngine.AudioSource and AudioClip: a source keeps its settings; no sound. Clips have no length here, so a source that
+// does not loop has finished once the frame it started in is over; a looping one plays until Stop or Pause.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -15,12 +16,14 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
-        public bool isPlaying { get; private set; }
+        bool playing;
+        int startFrame;
+        public bool isPlaying { get { return playing && (loop || Time.frameCount == startFrame); } }
 
-        public void Play() { time = 0f; isPlaying = true; }
-        public void Stop() { time = 0f; isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = true; }
+        public void Play() { time = 0f; playing = true; startFrame = Time.frameCount; }
+        public void Stop() { time = 0f; playing = false; }
+        public void Pause() { playing = false; }
+        public void UnPause() { playing = true; startFrame = Time.frameCount; }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
     }
 }
