@@ -78,6 +78,15 @@ public class Game : MonoBehaviour
         ProgressBase<Progress>.Save();
     }
 
+    /// <summary>
+    /// The back button goes to the windows that listen for it.
+    /// </summary>
+    private void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape) && QuitGame.OnQuitAction != null)
+            QuitGame.OnQuitAction();
+    }
+
     public static void OnStateChange(gameState state)
     {
         currentState = state;

@@ -62,6 +62,7 @@ public class Progress : ProgressBase<Progress>
         playerData = new PlayerUpgrades();
         playerData.activeBobGun = shop.startingGun;
         playerData.activeBobSuit = shop.startingSuit;
+        playerData.activeSuit = shop.suits.FindIndex(item => item.name == shop.startingSuit) + 1;
         foreach (var gun in shop.guns)
             playerData.boughtGuns[gun.name] = gun.name == shop.startingGun;
         foreach (var suit in shop.suits)

@@ -4,6 +4,5 @@
 public enum WeatherType
 {
     None,
-    Rain,
     Snow
 }

@@ -543,6 +543,13 @@ namespace Game.Tests
             EngineLoop.Step();
             Assert.False(fuelForVideo.gameObject.activeSelf);
             Assert.True(videoBlocked.activeSelf);
+
+            // The back button closes the shop.
+            var main = GameObject.Find("Main");
+            new GameObject("Game").AddComponent(typeof(Progress).Assembly.GetType("Game"));
+            EngineLoop.PressKey(KeyCode.Escape);
+            EngineLoop.Step();
+            Assert.False(main.activeSelf);
             Assert.Empty(EngineLoop.Errors);
         }
 
