@@ -1,5 +1,5 @@
 // Stand-in for the ironSource banner wrapper and ironSource's IronSourceBannerPosition: no network; the banner state is kept.
-public enum IronSourceBannerPosition { TOP = 1, BOTTOM = 2 }
+public enum IronSourceBannerPosition { TOP = 1 }
 
 public class IronSourceAdsWrapper
 {

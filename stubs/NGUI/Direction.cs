@@ -1,5 +1,5 @@
 // Stand-in for NGUI's AnimationOrTween.Direction: the way an animation is played.
 namespace AnimationOrTween
 {
-    public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
+    public enum Direction { Forward = 1 }
 }

@@ -45,8 +45,6 @@ namespace SmartLocalization
             if (OnChangeLanguage != null) OnChangeLanguage(this);
         }
 
-        public bool HasKey(string key) { return RawTextDatabase.ContainsKey(key); }
-
         // A missing key is reported and gives null, as in Smart Localization.
         public string GetTextValue(string key)
         {

@@ -8,8 +8,6 @@ namespace UnityEngine.UI.Extensions
         public static GameObject targetObject;
         public static Vector3 cursorPosition;
 
-        public override void Process() { }
-
         public static void PointerEnter(GameObject obj)
         {
             targetObject = obj;

@@ -1,10 +1,10 @@
-// Stand-in for Unity's UnityEngine.Application and SceneManagement: scenes have no content, loading one records its name.
+// Stand-in for Unity's UnityEngine.Application and SceneManagement (only imported by the scripts): scenes have no content, loading one records its name.
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -41,17 +41,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
-
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
+    // Unused by the scripts, which only import the namespace; a namespace needs a type to exist.
     public static class SceneManager
     {
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.LoadScene(sceneName, mode == LoadSceneMode.Additive); }
-        public static Scene GetActiveScene() { return new Scene { name = EngineLoop.activeScene }; }
+        public static void LoadScene(string sceneName) { EngineLoop.LoadScene(sceneName, false); }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Coroutine and yield instructions (WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction...).
+// Stand-in for Unity's Coroutine and yield instructions (WaitForSeconds, WaitForFixedUpdate, CustomYieldInstruction).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +13,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -24,26 +23,9 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until < 0f) until = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < until) return true;
-                until = -1f;
-                return false;
-            }
-        }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Phase { Update, Fixed, EndOfFrame }
+        internal enum Phase { Update, Fixed }
         internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -89,7 +71,6 @@ namespace UnityEngine
                 switch (y)
                 {
                     case WaitForSeconds w: scaledUntil = Time.time + w.seconds; return;
-                    case WaitForEndOfFrame _: phase = Phase.EndOfFrame; return;
                     case WaitForFixedUpdate _: phase = Phase.Fixed; return;
                     case Coroutine c: waitFor = c; return;
                     case CustomYieldInstruction ci: if (!ci.keepWaiting) continue; waitFor = ci; return;

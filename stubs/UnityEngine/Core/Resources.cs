@@ -15,10 +15,8 @@ namespace UnityEngine
     {
         byte[] data = new byte[0];
         public TextAsset() { }
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(string name, byte[] bytes) { _name = name; data = bytes; }
         public string text { get { return new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return data; } }
         public override string ToString() { return text; }
     }
 

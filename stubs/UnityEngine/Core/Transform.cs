@@ -30,7 +30,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return Rot.ToEuler(rotation); } set { rotation = Rot.Euler(value); } }
         public Vector3 lossyScale { get { return parentTr is null ? ls : Rot.Scale(parentTr.lossyScale, ls); } }
         public Vector3 right { get { return Rot.Apply(rotation, new Vector3(1f, 0f, 0f)); } }
-        public Vector3 up { get { return Rot.Apply(rotation, new Vector3(0f, 1f, 0f)); } }
         public Vector3 forward { get { return Rot.Apply(rotation, new Vector3(0f, 0f, 1f)); } }
 
         public Vector3 TransformPoint(Vector3 p)

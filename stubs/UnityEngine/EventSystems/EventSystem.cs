@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.EventSystems (UIBehaviour, EventSystem, input modules): no device input, selection kept.
+// Stand-in for Unity's UnityEngine.EventSystems (UIBehaviour, EventSystem, input modules): no device input.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -17,7 +17,6 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : UIBehaviour
 	{
 		static readonly List<EventSystem> m_EventSystems = new List<EventSystem>();
-		GameObject m_CurrentSelected;
 
 		public static EventSystem current
 		{
@@ -26,13 +25,6 @@ namespace UnityEngine.EventSystems
 				m_EventSystems.RemoveAll(e => e == null);
 				return m_EventSystems.Count > 0 ? m_EventSystems[0] : null;
 			}
-		}
-
-		public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
-
-		public void SetSelectedGameObject(GameObject selected)
-		{
-			m_CurrentSelected = selected;
 		}
 
 		protected override void OnEnable()
@@ -48,9 +40,6 @@ namespace UnityEngine.EventSystems
 
 	public abstract class BaseInputModule : UIBehaviour
 	{
-		protected EventSystem eventSystem { get { return GetComponent<EventSystem>(); } }
-
-		public abstract void Process();
 	}
 
 	public abstract class PointerInputModule : BaseInputModule
@@ -60,11 +49,9 @@ namespace UnityEngine.EventSystems
 	// Reads no device here; the host delivers pointer events through ExecuteEvents.
 	public class StandaloneInputModule : PointerInputModule
 	{
-		public override void Process() { }
 	}
 
 	public class TouchInputModule : PointerInputModule
 	{
-		public override void Process() { }
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public float weight { get; set; }
         public float length => 0f;
-        public float normalizedTime { get => 0f; set => time = 0f; }
     }
 
     public class Animation : Behaviour
@@ -27,7 +26,6 @@ namespace UnityEngine
         List<AnimationState> states = new List<AnimationState>();
 
         public AnimationClip clip { get; set; } = new AnimationClip();
-        public bool playAutomatically { get; set; } = true;
         public bool isPlaying => false;
 
         public AnimationState this[string name]
@@ -52,31 +50,22 @@ namespace UnityEngine
         }
 
         public bool Play() => Play(clip != null ? clip.name : "");
-        public bool IsPlaying(string name) => false;
         public void Stop() { foreach (var s in states) { s.enabled = false; s.time = 0f; } }
         public void Stop(string name) { var s = this[name]; s.enabled = false; s.time = 0f; }
         public void Rewind() { foreach (var s in states) s.time = 0f; }
-        public void Rewind(string name) { this[name].time = 0f; }
         public void Sample() { }
     }
 
     public struct AnimatorStateInfo
     {
         public float normalizedTime => 0f;
-        public float length => 0f;
-        public bool IsName(string name) => false;
     }
-
-    public class RuntimeAnimatorController : Object { }
 
     public class Animator : Behaviour
     {
         // Parameter ids and values (kept in lists so that a clone gets its own copy).
         List<int> ids = new List<int>();
         List<object> values = new List<object>();
-
-        public float speed { get; set; } = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         // FNV-1a: the same name always gives the same id.
         public static int StringToHash(string name)
@@ -89,8 +78,6 @@ namespace UnityEngine
             }
         }
 
-        T Get<T>(int id) { var i = ids.IndexOf(id); return i >= 0 && values[i] is T t ? t : default; }
-
         void Set(int id, object value)
         {
             var i = ids.IndexOf(id);
@@ -99,20 +86,8 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { Set(StringToHash(name), value); }
         public void SetBool(int id, bool value) { Set(id, value); }
-        public bool GetBool(string name) => Get<bool>(StringToHash(name));
-        public bool GetBool(int id) => Get<bool>(id);
         public void SetFloat(string name, float value) { Set(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { Set(id, value); }
-        public float GetFloat(string name) => Get<float>(StringToHash(name));
-        public float GetFloat(int id) => Get<float>(id);
-        public void SetInteger(string name, int value) { Set(StringToHash(name), value); }
-        public void SetInteger(int id, int value) { Set(id, value); }
-        public int GetInteger(string name) => Get<int>(StringToHash(name));
-        public int GetInteger(int id) => Get<int>(id);
-        public void SetTrigger(string name) { Set(StringToHash(name), true); }
-        public void ResetTrigger(string name) { Set(StringToHash(name), false); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => default;
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
     }
 }

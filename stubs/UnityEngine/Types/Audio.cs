@@ -11,10 +11,7 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
         bool playing;
         int startFrame;
@@ -24,6 +21,5 @@ namespace UnityEngine
         public void Stop() { time = 0f; playing = false; }
         public void Pause() { playing = false; }
         public void UnPause() { playing = true; startFrame = Time.frameCount; }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
     }
 }

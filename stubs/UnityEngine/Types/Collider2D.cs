@@ -4,14 +4,12 @@ namespace UnityEngine
     public class PhysicsMaterial2D : Object
     {
         public float friction { get; set; } = 0.4f;
-        public float bounciness { get; set; }
     }
 
     public class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public float density { get; set; } = 1f;
         public PhysicsMaterial2D sharedMaterial { get; set; }
 
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
@@ -30,18 +28,14 @@ namespace UnityEngine
     public class EdgeCollider2D : Collider2D
     {
         public Vector2[] points { get; set; } = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
-        public int pointCount => points.Length;
     }
 
     public class PolygonCollider2D : Collider2D
     {
         public Vector2[] points { get; set; } = new Vector2[0];
-        public int pathCount => 1;
     }
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
     }
 }

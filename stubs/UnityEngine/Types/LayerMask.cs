@@ -16,7 +16,6 @@ namespace UnityEngine
         public int value { get => mask; set => mask = value; }
 
         public static implicit operator int(LayerMask m) => m.mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { mask = intVal };
 
         public static int NameToLayer(string layerName)
         {

@@ -8,7 +8,5 @@ namespace UnityEngine
         public float playbackSpeed { get; set; } = 1f;
 
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Clear() { }
     }
 }

@@ -45,12 +45,6 @@ namespace UnityEngine
 
         static float Wrap(float a) { a %= 360f; if (a < 0f) a += 360f; return a >= 359.9999f || a == 0f ? 0f : a; }
 
-        public static Quaternion Inverse(Quaternion q)
-        {
-            var n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-            return n > 0f ? new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n) : q;
-        }
-
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)

@@ -9,13 +9,9 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
         public bool isVisible => false;
 
         public Material sharedMaterial { get => mats.Length > 0 ? mats[0] : null; set => mats = new[] { value }; }
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
-        public Material[] sharedMaterials { get => mats; set => mats = value; }
-        public Material[] materials { get => mats; set => mats = value; }
 
         // A box at the object's position, sized by what the renderer shows (a test may set it).
         public Bounds bounds
@@ -31,8 +27,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
 
         internal override Vector3 LocalSize() => sprite == null ? Vector3.zero : sprite.bounds.size;
     }
@@ -58,7 +52,6 @@ namespace UnityEngine
 
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public bool useWorldSpace { get; set; } = true;
 
         public int positionCount
         {
@@ -69,6 +62,5 @@ namespace UnityEngine
         public void SetVertexCount(int count) { positionCount = count; }
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) => positions[index];
     }
 }

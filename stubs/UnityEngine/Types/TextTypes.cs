@@ -1,7 +1,7 @@
 // Stand-in for Unity's text types (TextAnchor, TextGenerator); no text is laid out.
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft = 0, MiddleCenter = 4 }
 
     public class TextGenerator
     {

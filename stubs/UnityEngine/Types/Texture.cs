@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
+    public enum TextureFormat { RGBA32 = 4, DXT1 = 10 }
 
     public class Texture : Object
     {
@@ -34,14 +34,6 @@ namespace UnityEngine
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color; }
         public Color[] GetPixels() => (Color[])Pixels.Clone();
         public void SetPixels(Color[] colors) { System.Array.Copy(colors, Pixels, Pixels.Length); }
-
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            var r = new Color[blockWidth * blockHeight];
-            for (var j = 0; j < blockHeight; j++)
-                for (var i = 0; i < blockWidth; i++) r[j * blockWidth + i] = Pixels[(y + j) * width + x + i];
-            return r;
-        }
 
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
@@ -86,10 +78,8 @@ namespace UnityEngine
     {
         public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
-        public Color color { get; set; } = Color.white;
 
         public Material() { }
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; }
     }
 }

@@ -8,10 +8,7 @@ namespace UnityEngine
         public WWW(string url) { this.url = url; }
 
         public string url { get; }
-        public bool isDone => true;
         public string error => "offline";
-        public string text => "";
-        public byte[] bytes => new byte[0];
         public Texture2D texture => new Texture2D(8, 8);
         public override bool keepWaiting => false;
 

@@ -10,7 +10,6 @@ namespace UnityEngine.UI
 
 		[SerializeField] protected Material m_Material;
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] bool m_RaycastTarget = true;
 
 		public static Material defaultGraphicMaterial
 		{
@@ -19,7 +18,6 @@ namespace UnityEngine.UI
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 		public virtual Material material { get { return m_Material != null ? m_Material : defaultGraphicMaterial; } set { m_Material = value; } }
-		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
 
@@ -52,7 +50,6 @@ namespace UnityEngine.UI
 		TextGenerator m_TextCache;
 
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
-		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
 		public bool resizeTextForBestFit { get { return m_BestFit; } set { m_BestFit = value; } }
 		// Nothing is laid out here, so best fit ends at the set font size.

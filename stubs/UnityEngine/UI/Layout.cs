@@ -10,13 +10,9 @@ namespace UnityEngine.UI
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
-		[SerializeField] protected float m_Spacing;
 		[SerializeField] protected bool m_ChildForceExpandWidth = true;
-		[SerializeField] protected bool m_ChildForceExpandHeight = true;
 
-		public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
 		public bool childForceExpandWidth { get { return m_ChildForceExpandWidth; } set { m_ChildForceExpandWidth = value; } }
-		public bool childForceExpandHeight { get { return m_ChildForceExpandHeight; } set { m_ChildForceExpandHeight = value; } }
 	}
 
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
@@ -35,9 +31,6 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour
 	{
-		[SerializeField] RectTransform m_Content;
-
-		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
 	}
 
 	public class CanvasScaler : UIBehaviour

@@ -7,20 +7,8 @@ namespace UnityEngine
 	public struct UIVertex
 	{
 		public Vector3 position;
-		public Vector3 normal;
-		public Vector4 tangent;
 		public Color32 color;
-		public Vector2 uv0;
 		public Vector2 uv1;
-		public Vector2 uv2;
-		public Vector2 uv3;
-
-		public static UIVertex simpleVert = new UIVertex
-		{
-			normal = new Vector3(0, 0, -1),
-			tangent = new Vector4(1, 0, 0, -1),
-			color = new Color32(255, 255, 255, 255),
-		};
 	}
 }
 
@@ -31,8 +19,6 @@ namespace UnityEngine.UI
 	{
 		readonly List<UIVertex> m_Verts = new List<UIVertex>();
 		readonly List<int> m_Indices = new List<int>();
-
-		public int currentVertCount { get { return m_Verts.Count; } }
 
 		public void Clear()
 		{
@@ -60,15 +46,8 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public interface IMeshModifier
+	public abstract class BaseMeshEffect : UIBehaviour
 	{
-		void ModifyMesh(VertexHelper verts);
-	}
-
-	public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
-	{
-		public Graphic graphic { get { return GetComponent<Graphic>(); } }
-
 		public abstract void ModifyMesh(VertexHelper vh);
 	}
 
@@ -81,7 +60,6 @@ namespace UnityEngine.UI
 
 		public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; } }
 		public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; } }
-		public bool useGraphicAlpha { get { return m_UseGraphicAlpha; } set { m_UseGraphicAlpha = value; } }
 
 		// Appends a copy of verts[start..end) and turns the originals into the shadow: moved by (x, y)
 		// and coloured, so the untouched copies come after the shadow and are drawn on top.

@@ -9,7 +9,7 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public class Selectable : UIBehaviour
 	{
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
+		public enum Transition { None, ColorTint, SpriteSwap }
 
 		[SerializeField] Transition m_Transition = Transition.ColorTint;
 		[SerializeField] bool m_Interactable = true;
@@ -60,12 +60,6 @@ namespace UnityEngine.UI
 		[SerializeField] ToggleGroup m_Group;
 		[SerializeField] bool m_IsOn;
 		public ToggleEvent onValueChanged = new ToggleEvent();
-
-		public ToggleGroup group
-		{
-			get { return m_Group; }
-			set { SetToggleGroup(value, true); }
-		}
 
 		public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
 
@@ -155,41 +149,21 @@ namespace UnityEngine.UI
 		{
 			return m_Toggles.Exists(t => t.isOn);
 		}
-
-		public void SetAllTogglesOff()
-		{
-			bool oldAllowSwitchOff = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			foreach (var t in m_Toggles.ToArray())
-				t.isOn = false;
-			m_AllowSwitchOff = oldAllowSwitchOff;
-		}
 	}
 
-	// value stays within [minValue, maxValue]; a change invokes onValueChanged.
+	// value stays within [m_MinValue, maxValue].
 	public class Slider : Selectable
 	{
-		[Serializable]
-		public class SliderEvent : UnityEvent<float> { }
-
 		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
 		[SerializeField] protected float m_Value;
-		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
 		public virtual float value { get { return m_Value; } set { Set(value); } }
-		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
-		protected virtual void Set(float input, bool sendCallback = true)
+		protected virtual void Set(float input)
 		{
-			float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-			if (m_Value == newValue)
-				return;
-			m_Value = newValue;
-			if (sendCallback)
-				m_OnValueChanged.Invoke(newValue);
+			m_Value = Mathf.Clamp(input, m_MinValue, m_MaxValue);
 		}
 	}
 }

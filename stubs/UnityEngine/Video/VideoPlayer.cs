@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Video.VideoPlayer: no decoding; Prepare makes it prepared at once, Play marks it playing until stopped.
+// Stand-in for Unity's UnityEngine.Video.VideoPlayer: no decoding; Prepare makes it prepared at once, Play marks it playing.
 namespace UnityEngine.Video
 {
 	public sealed class VideoPlayer : Behaviour
@@ -21,17 +21,6 @@ namespace UnityEngine.Video
 		{
 			Prepare();
 			isPlaying = true;
-		}
-
-		public void Pause()
-		{
-			isPlaying = false;
-		}
-
-		public void Stop()
-		{
-			isPlaying = false;
-			isPrepared = false;
 		}
 	}
 }
