@@ -836,8 +836,8 @@ public class CarController : Car2DController
 
     bool canShoot = true;
     /// <summary>
-    /// Rockets per volley: 3 when triple rockets were bought, otherwise 1. Triple-rocket damage is
-    /// scaled by a coefficient chosen from the active level.
+    /// Rockets per volley: 3 when triple rockets were bought or picked up, otherwise 1. Triple-rocket
+    /// damage is scaled by a coefficient chosen from the active level.
     /// </summary>
     public void Fire()
     {
@@ -846,9 +846,9 @@ public class CarController : Car2DController
             return;
         }
         CheckTargets();
-        rocketsNumber = (RaceLogic.boughtTripleRockets) ? 3 : 1;
+        rocketsNumber = (RaceLogic.boughtTripleRockets || IsTripleRokcets) ? 3 : 1;
 
-        if (!RaceLogic.boughtTripleRockets)
+        if (!RaceLogic.boughtTripleRockets && !IsTripleRokcets)
             rocketsDamageCoof = 1f;
         else
         {

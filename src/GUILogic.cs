@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Lorvizo.Social;
 using UnityEngine;
 
 /// <summary>
@@ -209,11 +210,14 @@ public class GUILogic : MonoBehaviour, IGUIController
         _view.ResetRevive();
     }
 
-    /// <summary>Shows the coins of the race after time seconds, with the day it was.</summary>
+    /// <summary>
+    /// Shows the coins of the race after time seconds, with the day it was; the view's TimeEnable
+    /// then shows a new best distance, sets the Finish state and may ask for a rating.
+    /// </summary>
     public void SetGameResultWindow(int enemy, int distance, int collected, bool endless, float time = -1f)
     {
-        Game.OnStateChange(Game.gameState.Finish);
         _view.SetResultPanel(true, time);
+        _view.StartCoroutine(_view.TimeEnable(_view.resultView.gameObject, time));
         _view.SetResultPayment(enemy, distance, collected, Progress.statistics.days, time);
         if (endless)
             _view.SetEndlessResult(Progress.statistics.distanceMaxReached);
@@ -285,9 +289,10 @@ public class GUILogic : MonoBehaviour, IGUIController
         _view.ShowGetCoinsAndFuelWindow(false);
     }
 
-    /// <summary>Sharing goes through no service here, so the button does nothing.</summary>
+    /// <summary>Posts the distance of the race.</summary>
     public void OnShareClick()
     {
+        FBLeaderboard.PostToFacebook(_distance + " m");
     }
     #endregion
 }

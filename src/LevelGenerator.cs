@@ -64,7 +64,13 @@ public class LevelGenerator : MonoBehaviour
         Init(Entrance.useGround, Entrance.useDecor, Entrance.useCollectible, Entrance.useObjects, Entrance.useTriggers, Entrance.useEnemies, Entrance.usePrefabs);
         if (Entrance.usePool) { Pool.Init(); NewPool.instance.Init(); }
         if (Entrance.useRocketsPool) RocketsPool.instance.Init();
-        RaceLogic.Init(BuildLevel(Game.CurrentScene, int.Parse(Progress.game.activeLevel.Substring(5))), Entrance.useCar, Entrance.useGUI);
+        if (Entrance.useShadows) ShadowPool.Init();
+        if (Entrance.useScraps) PoolScrapsDynamic.Init(100);
+        int location = int.Parse(Progress.game.activeLevel.Substring(5));
+        // Later locations get their background on the location change; the first one gets it here.
+        if (Entrance.useParallax) ParallaxSystem.Create(Camera.main.transform, location);
+        RaceLogic.Init(BuildLevel(Game.CurrentScene, location), Entrance.useCar, Entrance.useGUI);
+        InitEnemies();
     }
 
     public static void SetLoopPattern( bool loop)

@@ -110,33 +110,33 @@ public class RaceLogic : MonoBehaviour
     public int collectedCoins {
         get { return _collectedCoins; }
         set {
-            if (value > _collectedCoins) {
-                allCoins += value - _collectedCoins;
-            }
-
+            int previous = _collectedCoins;
             _collectedCoins = value;
+            if (value > previous) {
+                allCoins += value - previous;
+            }
         }
     }
 
     public int enemyKilledCoins {
         get { return _enemmyKilledCoins; }
         set {
-            if (value > _enemmyKilledCoins) {
-                allCoins += value - _enemmyKilledCoins;
-            }
-
+            int previous = _enemmyKilledCoins;
             _enemmyKilledCoins = value;
+            if (value > previous) {
+                allCoins += value - previous;
+            }
         }
     }
 
     public int distanceCoins {
         get { return _distanceCoins; }
         set {
-            if (value > _distanceCoins) {
-                allCoins += value - _distanceCoins;
-            }
-
+            int previous = _distanceCoins;
             _distanceCoins = value;
+            if (value > previous) {
+                allCoins += value - previous;
+            }
         }
     }
 
