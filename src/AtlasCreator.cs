@@ -31,7 +31,8 @@ public class AtlasCreator
             cellWidth = Mathf.Max(cellWidth, texture.width);
             cellHeight = Mathf.Max(cellHeight, texture.height);
         }
-        int columns = Mathf.Min(MaxSize / cellWidth, Mathf.CeilToInt(Mathf.Sqrt(textures.Length)));
+        // At least one column, so no textures give no atlases.
+        int columns = Mathf.Min(MaxSize / cellWidth, Mathf.CeilToInt(Mathf.Sqrt(Mathf.Max(1, textures.Length))));
         int perAtlas = columns * (MaxSize / cellHeight);
         Atlas[] atlases = new Atlas[(textures.Length + perAtlas - 1) / perAtlas];
         for (int a = 0; a < atlases.Length; a++)

@@ -3,7 +3,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The window at the end of a race: the coins earned for kills, distance and pickups, their sum,
-/// the day, and the best distance when it was beaten.
+/// the day, the best distance when it was beaten, and the friends' leaderboard, whose rows Init
+/// builds before the window first shows.
 /// </summary>
 public class GUIResultView : MonoBehaviour
 {
@@ -14,10 +15,12 @@ public class GUIResultView : MonoBehaviour
     [SerializeField] private Text _daysText;
     [SerializeField] private GameObject _bestDistance;
     [SerializeField] private Text _bestDistanceText;
+    [SerializeField] private FacebookResultPanel _friendsPanel;
 
     public void Init()
     {
         _bestDistance.SetActive(false);
+        _friendsPanel.Init();
         HideWindow();
     }
 

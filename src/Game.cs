@@ -1,3 +1,4 @@
+using Lorvizo.Social;
 using UnityEngine;
 
 /// <summary>
@@ -63,6 +64,8 @@ public class Game : MonoBehaviour
         _instance = this;
         DontDestroyOnLoad(gameObject);
         ProgressBase<Progress>.GetInstance();
+        // The race result panel and the map read the friends' scores from the settings.
+        FBLeaderboard.OnScoresLoaded += users => Progress.settings.AllFriendsinFB = users.ConvertAll(user => new FB_Score { UserId = user.userID, UserName = user.username, value = user.score });
     }
 
     private void OnApplicationPause(bool paused)

@@ -121,7 +121,7 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
 
     /// <summary>
     /// Checked gifts are applied and dropped at once. Checked asks are removed from the mail and
-    /// batched into one AskGift call, and their rows stay in allRequests until OnRequestComplete
+    /// answered with one SendGift call, and their rows stay in allRequests until OnRequestComplete
     /// reports their ids.
     /// </summary>
     private void ClickAccept()
@@ -161,7 +161,7 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
         }
         if (list.Count > 0)
         {
-            FBLeaderboard.AskGift(FBMail.TitleAsk, FBMail.MessageAsk, "YOUR_FACEBOOK_OBJECT_ID", string.Empty, list.ToArray());
+            FBLeaderboard.SendGift(FBMail.TitleSend, FBMail.MessageSend, "YOUR_FACEBOOK_OBJECT_ID", string.Empty, list.ToArray());
         }
         this.allRequests.ForEach(delegate (ReqGOCheck r)
         {

@@ -192,7 +192,9 @@ namespace Game.Tests
             accept.onClick.Invoke();
             Assert.Equal(3, GameEnergy.GetEnergy);
             Assert.Empty(FBLeaderboard.requests);
-            Assert.Equal(new[] { "1002" }, FBLeaderboard.Sent.Last().To);
+            var answered = FBLeaderboard.Sent.Last(); // Bob's ask is answered with a gift
+            Assert.Equal(Kind.Send, answered.ActionType);
+            Assert.Equal(new[] { "1002" }, answered.To);
             Assert.All(messageRows, r => Assert.True(r.transform.Find("Check").gameObject.activeSelf));
         }
 
@@ -213,9 +215,7 @@ namespace Game.Tests
             FBLeaderboard.TestAccount = new FBUser { userID = "1000", username = "Me", score = 400 };
             FBMail.SendedTo("1002"); // Bob got a gift today
             Progress.game.totalDistance = 400;
-            Progress.settings.AllFriendsinFB = new List<FB_Score> {
-                new FB_Score { UserId = "1001", UserName = "Ann Lee", value = 500 }, new FB_Score { UserId = "1000", UserName = "Me", value = 400 },
-                new FB_Score { UserId = "1003", UserName = "Cid", value = 900 }, new FB_Score { UserId = "1002", UserName = "Bob", value = 300 } };
+            new GameObject("Game").AddComponent(typeof(Progress).Assembly.GetType("Game")); // kept from the preloader
 
             var menu = UI<FBScrollPanel>("MenuFriends");
             Button login = UI<Button>("Login"), invite = UI<Button>("Invite");
@@ -226,29 +226,34 @@ namespace Game.Tests
             Set(menu, ("content", menuList), ("playerPrefab", menuRow), ("scrollHandle", UI<Image>("Handle")),
                 ("_panelText", UI<Text>("PanelText")), ("btnLogin", login), ("btnInvite", invite), ("btnLoginTutorial", UI<Button>("LoginTutorial")));
 
-            var result = UI<FacebookResultPanel>("ResultFriends");
+            // The race's result window, hidden in its scene, with the friends' leaderboard inside.
+            var resultView = UI<GUIResultView>("Result");
+            resultView.gameObject.SetActive(false);
+            var result = UI<FacebookResultPanel>("ResultFriends", resultView.transform);
             var list = Node("List", result.transform);
             var rowPrefab = ResultRow(list.transform);
             rowPrefab.gameObject.SetActive(false);
             GameObject scroll = Node("Scroll", null), loader = Node("Loader", null);
             Set(result, ("content", list), ("playerPrefab", rowPrefab.gameObject), ("scrollHandle", UI<Image>("Handle")), ("scroll", scroll),
                 ("scrollResk", UI<ScrollRect>("ScrollRect")), ("Loader", loader), ("maxCountFrient", 6));
-            result.Init();
+            Set(resultView, ("_bestDistance", Node("Best", null)), ("_friendsPanel", result));
             canvas.SetActive(true);
 
-            // Logged out: the race result shows only the player's own distance; the menu offers the login.
-            Assert.False(scroll.activeSelf);
-            var own = Assert.Single(Children(list.transform));
-            Assert.Equal("400", own.transform.Find("Friend/Score").GetComponent<Text>().text);
             login.onClick.Invoke();
             EngineLoop.Step();
             Assert.True(FBLeaderboard.IsUserLoggedIn);
             Assert.False(login.gameObject.activeSelf);
             Assert.Equal(new[] { "Cid", "Ann", "Me", "Bob" }, Children(menuList.transform).Select(r => Text(r, "Name")));
 
-            EngineLoop.Run(0.1f); // the result panel sees the login, waits for the pictures and lists the friends, best first
+            // As GUIView does at the race start and end: set the result window up (no friends outside the game), then show it.
+            resultView.Init();
+            resultView.ShowWindow();
+            var own = Assert.Single(Children(list.transform));
+            Assert.Equal("400", own.transform.Find("Friend/Score").GetComponent<Text>().text);
+            EngineLoop.Run(0.1f); // then the friends whose scores loaded at the login, best first
             var rows = Children(list.transform).Select(g => g.GetComponent<FacebookResultPanelItem>()).ToList();
             Assert.True(scroll.activeSelf);
+            Assert.Empty(EngineLoop.Errors);
             Assert.Equal(new[] { "Cid", "Ann", "Me", "Bob" }, rows.Take(4).Select(r => r.transform.Find("Friend/Name").GetComponent<Text>().text));
             Assert.Equal(new[] { "900", "500", "400", "300" }, rows.Take(4).Select(r => r.transform.Find("Friend/Score").GetComponent<Text>().text));
             Assert.Equal(new[] { true, true, false, false }, rows.Take(4).Select(r => r._buttonSend.gameObject.activeSelf));
