@@ -98,10 +98,11 @@ public static class GameEnergy
     }
 
     /// <summary>
-    /// Adds whole units for the time passed. While the tank is full the restore clock stands at
-    /// now, so the first unit spent starts a full period.
+    /// Adds whole units for the time passed and, when any came back, raises OnFuelChangedAct so
+    /// the menu shows them; the menu calls it every frame. While the tank is full the restore
+    /// clock stands at now, so the first unit spent starts a full period.
     /// </summary>
-    private static void Restore()
+    public static void Restore()
     {
         var data = Progress.gameEnergy;
         var now = Now();
@@ -126,6 +127,7 @@ public static class GameEnergy
             data.energy += (int)units;
             data.restoreStartTime = data.restoreStartTime.AddSeconds(units * GetRestoreTime);
         }
+        InterfaceControllersView.OnFuelChangedAct();
     }
 
     /// <summary>

@@ -94,6 +94,7 @@ public class GarageSettingsModel
         ProgressBase<Progress>.GetInstance().Reset();
         TutorialLogic.Reset();
         GameEnergy.Reset();
+        InterfaceControllersView.OnReset();
 
         // The score is zeroed only when a current user object exists. After LogOut, the button
         // label is updated directly through OnUserLoggedOut.

@@ -718,10 +718,12 @@ public class InterfaceControllersView: MonoBehaviour
     /// <summary>
     /// Currency and keys are redrawn every frame, so changes made without raising
     /// OnCurrencyChangedAct still show up.
+    /// Fuel that came back is added too, which redraws its count.
     /// </summary>
     private void Update()
     {
 		OnCurrencyChanged();        
+		GameEnergy.Restore();
     }
 
     private void OnCurrencyChanged()

@@ -709,7 +709,7 @@ public class NewGarageCarsModel : MonoBehaviour
 
         // Toggles the panel. activeSelf is read afterwards, so it reflects the new state.
         _view.ChangeDescription(index, !container.descriptionPanel.activeSelf);
-        OnSelectDeselectCarPreview(container.descriptionPanel.activeSelf, index);
+        OnSelectDeselectCarPreview(container.descriptionPanel.activeSelf, shopCar);
 
         if (container.descriptionPanel.activeSelf)
         {

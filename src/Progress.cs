@@ -44,7 +44,8 @@ public class Progress : ProgressBase<Progress>
 
     /// <summary>
     /// Everything goes back to a new player's values: the shop's starting car, gun, suit and level
-    /// are owned and active, and the fuel tank is full.
+    /// are owned and active, and the fuel tank is full. The music and sound settings are kept as
+    /// they are: the menu's settings model holds this same object, and the audio follows it.
     /// </summary>
     public override void Reset()
     {
@@ -75,7 +76,7 @@ public class Progress : ProgressBase<Progress>
         statisticsData = new Statistics();
         achievementsData = new AchievementsProgress();
         tutorialData = new Tutorial();
-        settingsData = new Settings();
+        settingsData = settingsData ?? new Settings();
         premiumData = new Premium();
         energyData = new Energy();
         energyData.energy = PriceConfig.instance.energy.maxValue;

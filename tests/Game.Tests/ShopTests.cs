@@ -285,6 +285,22 @@ namespace Game.Tests
             Assert.Equal("Alligator", Progress.game.activeBobCar);
         }
 
+        [Fact]
+        public void J22_AfterScrollingTheTestDriveRacesTheCarWhoseInfoWasTapped()
+        {
+            var testDrive = MapTests.BuildMenu().view.transform.Find("_buttonRaceTest").GetComponent<Button>();
+            testDrive.gameObject.AddComponent<Animation>();
+            GaragePage();
+            Click(buttonCars);
+            Click(carsView.transform.Find("Right").GetComponent<Button>());
+            Click(SlotOf("DarkFury")._buttonInfo);
+            Tap(testDrive);
+
+            Assert.Equal("Trip", EngineLoop.LoadedScenes.Last());
+            Assert.True(Progress.game.testDriveFury);
+            Assert.False(Progress.game.testDrivebike);
+        }
+
         static readonly string[] Guns = { "Rambow", "Blaster", "Shotgun", "Scuzi", "MP3", "Oneshot", "Peacesmacker" };
         static readonly string[] Suits = { "GIJoe", "Afro", "BoyScout", "Tank", "UltraForce", "Rasta", "Punk", "Amigo" };
 
