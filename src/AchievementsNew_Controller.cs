@@ -127,6 +127,7 @@ public class AchievementsNew_Controller : MonoBehaviour
     private void RegenerateAch(int pos)
     {
         // Achievs must not be empty: with a count of 0 the bucket size below divides by zero.
+        CountToGnr++;
         List<AchievementsNew_Config.Ach> TmpList = AchievementsNew_Config.instance.Achievs;
         AchievementsNew_Config.AchDifficulty CurLevel = AchievementsNew_Config.AchDifficulty.Easy;
 
@@ -169,10 +170,10 @@ public class AchievementsNew_Controller : MonoBehaviour
 
         //-----------------------------
         // атешменты не должны быть такими же
-        if (AchievementsNew_Config.instance.GetIndexByName(_currentAchName1) == resAch
+        if ((AchievementsNew_Config.instance.GetIndexByName(_currentAchName1) == resAch
          || AchievementsNew_Config.instance.GetIndexByName(_currentAchName2) == resAch
-         || AchievementsNew_Config.instance.GetIndexByName(_currentAchName3) == resAch
-         || CountToGnr > 20)
+         || AchievementsNew_Config.instance.GetIndexByName(_currentAchName3) == resAch)
+         && CountToGnr <= 20)
         {
             RegenerateAch(pos);
             return;
@@ -184,9 +185,9 @@ public class AchievementsNew_Controller : MonoBehaviour
         if (resAch >= 14 && resAch <= 18) // это атешменты босов
         {
             // проверка что не 2 босса одновременно
-            if ( (pos == 1 && AchievementsNew_Config.instance.GetIndexByName(_currentAchName2) >= 14 && AchievementsNew_Config.instance.GetIndexByName(_currentAchName3) <= 18)
-              || (pos == 2 && AchievementsNew_Config.instance.GetIndexByName(_currentAchName1) >= 14 && AchievementsNew_Config.instance.GetIndexByName(_currentAchName3) <= 18)
-              || (pos == 3 && AchievementsNew_Config.instance.GetIndexByName(_currentAchName1) >= 14 && AchievementsNew_Config.instance.GetIndexByName(_currentAchName2) <= 18))
+            if ( (pos != 1 && IsBossAch(_currentAchName1))
+              || (pos != 2 && IsBossAch(_currentAchName2))
+              || (pos != 3 && IsBossAch(_currentAchName3)))
             {
                 RegenerateAch(pos);
                 return;
@@ -318,6 +319,12 @@ public class AchievementsNew_Controller : MonoBehaviour
         _currentAchName2 = Progress.achievements.CurrentAchName2;
         _currentAchName3 = Progress.achievements.CurrentAchName3;
 
+    }
+
+    private bool IsBossAch(string name)
+    {
+        int idx = AchievementsNew_Config.instance.GetIndexByName(name);
+        return idx >= 14 && idx <= 18;
     }
 
     //**************************************************
