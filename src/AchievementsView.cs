@@ -41,6 +41,12 @@ public class AchievementsView : MonoBehaviour
 
     private void Setup()
     {
+        foreach (AchievementContainer oldContainer in achievementContainers)
+        {
+            if (oldContainer != null)
+                UnityEngine.Object.Destroy(oldContainer.gameObject);
+        }
+        achievementContainers.Clear();
         foreach (AchievementItem achievement in InGameAchievementsManager.Instance.achievements)
         {
             AchievementContainer component = UnityEngine.Object.Instantiate(_containerPrefab.gameObject).GetComponent<AchievementContainer>();
@@ -48,6 +54,7 @@ public class AchievementsView : MonoBehaviour
             // SetParent keeps world scale by default, which changes local scale under a scaled
             // parent. This line restores the prefab's scale.
             component.transform.localScale = _containerPrefab.transform.localScale;
+            component.gameObject.SetActive(value: true);
             component.Init(achievement);
             achievementContainers.Add(component);
         }
