@@ -54,9 +54,8 @@ public class AnimationDelayManager : MonoBehaviour
             if (!string.IsNullOrEmpty(animationName))
             {
                 animation.Play(animationName);
-                // The wait uses animation.clip, the default clip, even though a named clip was
-                // played.
-                delayAnimation = animation.clip.length;
+                // The wait uses the length of the named clip that was played.
+                delayAnimation = animation[animationName].length;
             }
             else
             {
