@@ -248,6 +248,8 @@ public class AskFriendsScroll : MonoBehaviour, IEndDragHandler, IDragHandler
         if (user != null)
         {
             Toggle toggle = user.gameObject.GetComponentInChildren<Toggle>();
+            if (toggle == null)
+                return;
             toggle.isOn = !toggle.isOn;
             // The Toggle is flipped first and isChecked is read back from it, so the two cannot
             // drift apart.
