@@ -242,8 +242,8 @@ public class BezierProgressBar : MonoBehaviour
 
     public float GetAngleOfLastPoint()
     {
-        Vector2 v1 = getBezierCoordinates(p0.x, p0.y, p1.x, p1.y, p2.x, p2.y, p3.x, p3.y, percent + 0.05f);
-        Vector2 v2 = getBezierCoordinates(p0.x, p0.y, p1.x, p1.y, p2.x, p2.y, p3.x, p3.y, percent);
+        Vector2 v1 = getBezierCoordinates(p3.x, p3.y, p2.x, p2.y, p1.x, p1.y, p0.x, p0.y, percent + 0.05f);
+        Vector2 v2 = getBezierCoordinates(p3.x, p3.y, p2.x, p2.y, p1.x, p1.y, p0.x, p0.y, percent);
         Vector2 v3 = (v1 - v2).normalized;
         if (v3.y < 0)
         {
