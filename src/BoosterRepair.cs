@@ -85,9 +85,8 @@ public class BoosterRepair : MonoBehaviour
 	        // Taking from the end while finished animations are appended back makes the pool
 	        // behave like a stack: the most recently finished effect is reused first.
 	        var anim = firstAnims.Last();
-            // A destroyed entry stays in the list and this skips without yielding, so the loop
-            // spins inside one frame.
-            if(!anim) continue;
+            // A destroyed entry is dropped from the pool before the loop moves on.
+            if(!anim) { firstAnims.RemoveAt(firstAnims.Count - 1); continue; }
 	        firstAnims.Remove(anim);
             StartCoroutine(WaitForAnimationFirst(anim));
 	        
@@ -128,7 +127,7 @@ public class BoosterRepair : MonoBehaviour
 	        }
 	        
 	        var anim = secondAnims.Last();
-            if(!anim) continue;
+            if(!anim) { secondAnims.RemoveAt(secondAnims.Count - 1); continue; }
 	        secondAnims.Remove(anim);
             StartCoroutine(WaitForAnimationSecond(anim));
 	        
