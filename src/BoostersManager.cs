@@ -127,9 +127,10 @@ public class BoostersManager : MonoBehaviour
         canSpawn = true;
         playerTookRevive = false;
         // The low-health revive check is armed only when the player owns no revives and has spent
-        // enough days on the current boss. Once maxBossKilled reaches 6 the key "7" is missing and
-        // the lookup throws.
-        _needToCheckForLoser = Progress.game.boostRevive <= 0 && Progress.statistics.daysOnBoss >= daysPerBossForRevive[(Progress.statistics.maxBossKilled + 1).ToString()];
+        // enough days on the current boss. When the table has no entry for the next boss, the
+        // check stays off.
+        int daysForRevive;
+        _needToCheckForLoser = Progress.game.boostRevive <= 0 && daysPerBossForRevive.TryGetValue((Progress.statistics.maxBossKilled + 1).ToString(), out daysForRevive) && Progress.statistics.daysOnBoss >= daysForRevive;
         Progress.game.StaticEnemyesKilled = 0;
         Progress.game.RuningEnemyesKilled = 0;
         boostersQueue.Clear();
