@@ -75,9 +75,9 @@ public class BulletDrones : MonoBehaviour
 
     private void Move()
     {
-        // The timer counts down by the fixed step while the position advances by the frame delta,
-        // so the flight time in seconds depends on the frame rate.
-        _localTime -= Time.fixedDeltaTime;
+        // The timer counts down by the frame delta, like the position, so the flight time in
+        // seconds does not depend on the frame rate.
+        _localTime -= Time.deltaTime;
 
         if (_localTime <= 0)
             Explosion();
