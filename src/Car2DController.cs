@@ -223,17 +223,20 @@ public abstract class Car2DController : MonoBehaviour, ICarControlls
         SuspensionModule.Rotate(direction);
     }
 
+    Coroutine _shakeRoutine;
+
     public void Shake(bool enable = true)
     {
         if (enable)
         {
             // Shake runs as a coroutine owned by this controller, so it stops when this object is
             // deactivated.
-            StartCoroutine(SuspensionModule.Shake());
+            _shakeRoutine = StartCoroutine(SuspensionModule.Shake());
         }
         else
         {
-            StopCoroutine(SuspensionModule.Shake());
+            if (_shakeRoutine != null)
+                StopCoroutine(_shakeRoutine);
         }
     }
 
