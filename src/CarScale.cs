@@ -9,6 +9,7 @@ public class CarScale : MonoBehaviour
     private Camera camera;
     public float ScreenAspect = 2.0f;
     private Vector3 defaultLocalScale = Vector3.zero;
+    private Vector2 defaultAnchoredPosition;
 
 	void OnEnable ()
     {
@@ -17,6 +18,7 @@ public class CarScale : MonoBehaviour
 	    if (defaultLocalScale == Vector3.zero)
 	    {
 	        defaultLocalScale = transform.localScale;
+	        defaultAnchoredPosition = GetComponent<RectTransform>().anchoredPosition;
 	    }
 
 	    
@@ -28,6 +30,6 @@ public class CarScale : MonoBehaviour
 	    var rect = GetComponent<RectTransform>();
         // Same example: (1 - 1.125) * 50 is about -6.25, so the preview moves up about 6.25 units.
         // A screen wider than ScreenAspect moves it down.
-        rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, rect.anchoredPosition.y  - (1 - ScreenAspect / screenAspect)* 50);
+        rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, defaultAnchoredPosition.y  - (1 - ScreenAspect / screenAspect)* 50);
     }
 }
