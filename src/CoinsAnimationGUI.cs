@@ -131,13 +131,18 @@ public class CoinsAnimationGUI : MonoBehaviour
         StartCoroutine(Spawn(coinsGot, pointA, isCoin));
     }
 
+    private void OnDestroy()
+    {
+        // Sprites still flying are destroyed with this object and never arrive.
+        countOfCoinsFlying = 0;
+    }
+
     IEnumerator Spawn(int coinsGo, Transform startPoint, bool isCoin = true)
     {
         // Each sprite later adds countCoints / cGo to the balance with integer division, so 250
         // over 25 sprites adds 10 each and any remainder is dropped.
         int cGo = GetCoinsCount(coinsGo);
         totalCountOfCoins = countCoints;
-        countOfCoinsFlying = 0;
         countOfCoinsFlyingTotal = 0;
         List<CoinAnimationItemGUI> coinss = new List<CoinAnimationItemGUI>();
         for (int i = 0; i < cGo; i++)
