@@ -65,6 +65,7 @@ public class EnemyConstructor : MonoBehaviour {
         // Only the child whose name equals Name is shown and becomes controller; when none
         // matches, controller keeps its previous value.
         for (int i = 0; i < Childs.Count; i++) {
+            if (Childs[i] == null) continue;
             if (Childs[i].name == Name)
             {
                 Childs[i].gameObject.SetActive(true);
