@@ -146,6 +146,7 @@ public class EnemyController : MonoBehaviour
         }
 
         _isWaitingForPlayerToRevive = false;
+        iDeath = null;
         // These multipliers are undone in OnDisable, so a pooled enemy does not compound them on
         // reuse. For example, maxHealth 200 with HealthMultiplier 1.5 gives 300 while enabled and
         // returns to 200 when disabled. Changing a multiplier while the enemy is enabled breaks
@@ -261,6 +262,7 @@ public class EnemyController : MonoBehaviour
 
     public void AddDamage(DamageInfo info)
     {
+        if (Health <= 0) return;
         // Подсчет эффективности скилла из запаса здоровья у босса за один удар
         if (info._type == DamageInfo.Type.skill && Type == enemyType.bossEnemy)
         {
