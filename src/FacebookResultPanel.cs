@@ -263,7 +263,7 @@ public class FacebookResultPanel : MonoBehaviour
 		// places the invite row.
 		for (int i = 0; i < list.Count || i < maxCountFrient - 2; i++) {
 
-			if (i < list.Count) {
+			if (i < list.Count && i < friensContainer.Count) {
 				// Rows come from friensContainer by rank, so the list is read only while i is
 				// within the pool; the last pooled object is also used for the invite row below.
 				GameObject go = friensContainer [i];
