@@ -53,10 +53,10 @@ public class FallingBall : MonoBehaviour
             // The buffer holds at most 20 colliders, and any beyond that inside the radius take no
             // splash damage.
             int count = Physics2D.OverlapCircleNonAlloc(collider.contacts[0].point, _radiusOfExplosion, hitColliders);
-            // The body hit directly can also be found by the overlap, so it may take damage twice.
+            // The body hit directly is skipped here, as it has already taken damage above.
             for (int i = 0; i < hitColliders.Length && i < count; i++)
             {
-                if (hitColliders[i].attachedRigidbody != null)
+                if (hitColliders[i].attachedRigidbody != null && hitColliders[i].attachedRigidbody != collider.rigidbody)
                 {
                     if (hitColliders[i].attachedRigidbody.CompareTag("Object") ||
                         hitColliders[i].attachedRigidbody.CompareTag("Enemy"))

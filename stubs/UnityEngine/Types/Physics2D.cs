@@ -45,5 +45,6 @@ namespace UnityEngine
 
         public Transform transform => collider != null ? collider.transform : null;
         public GameObject gameObject => collider != null ? collider.gameObject : null;
+        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 }
