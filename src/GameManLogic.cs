@@ -31,6 +31,7 @@ public class GameManLogic : MonoBehaviour
 	private List<GameManPattern> _activePatterns = new List<GameManPattern>();
 	private List<GameManSlot.Item> _rewards = new List<GameManSlot.Item>();
 	private int _countOfRecursionsCalled;
+	private int _mapRefreshCount;
 	private bool _boughtMoreAttempts;
 	private GamePhase _currentGamePhase;
 
@@ -265,6 +266,7 @@ public class GameManLogic : MonoBehaviour
 
 	private void RefreshMap()
 	{
+		++_mapRefreshCount;
 		_gameManView.EnableButtons();
 		_countOfRecursionsCalled = 0;
 		for (int i = 0; i < _gameManView.slots.Count; i++)
@@ -400,9 +402,13 @@ public class GameManLogic : MonoBehaviour
 		// placement is done.
 		if (!Progress.tutorial.isGameMan)
 			return;
+		int refreshCount = _mapRefreshCount;
 		for (int i = 0; i < patternManager.countOfPatterns; i++)
 		{
 			SetBigPattern(_activePatterns[i]);
+			// A rebuild during placement has already placed every pattern and coin.
+			if (_mapRefreshCount != refreshCount)
+				return;
 		}
 		SetCoins();
 		OnAllPatternsSet();
@@ -471,18 +477,19 @@ public class GameManLogic : MonoBehaviour
 					}
 				}
 
+				float silverKeyFactor = 1f;
+				float goldenKeyFactor = 1f;
 				if (Progress.Player.boughtSuits["BoyScout"] ||
 				    Progress.Player.boughtSuits["Tank"])
 				{
-					// Find returns null if the list has no SilverKey element, which throws here
-					// and is caught below.
-					tmpList.Find(type => type.currentItem == GameManSlot.Item.SilverKey).percentOfAppear *= 0.5f;
+					// The SilverKey weight is halved for this draw only.
+					silverKeyFactor = 0.5f;
 				}
 
 				if (Progress.Player.boughtSuits["UltraForce"] ||
 				    Progress.Player.boughtSuits["Rasta"])
 				{
-					tmpList.Find(type => type.currentItem == GameManSlot.Item.GoldenKey).percentOfAppear *= 0.5f;
+					goldenKeyFactor = 0.5f;
 				}
 			
 				// Draws countOfPatterns distinct shapes by weight; each pick is removed so it
@@ -495,7 +502,12 @@ public class GameManLogic : MonoBehaviour
 					int i;
 					for (i = 0; i < countOfElements; i++)
 					{
-						valueList.Add(tmpList[i].percentOfAppear);
+						float weight = tmpList[i].percentOfAppear;
+						if (tmpList[i].currentItem == GameManSlot.Item.SilverKey)
+							weight *= silverKeyFactor;
+						if (tmpList[i].currentItem == GameManSlot.Item.GoldenKey)
+							weight *= goldenKeyFactor;
+						valueList.Add(weight);
 						max += valueList[i];
 					}
 
@@ -607,7 +619,7 @@ public class GameManLogic : MonoBehaviour
 					newItem.patternPointsList.Add(row);
 					newItem.patternPointsList.Add(col);
 				}
-				else
+				else if (row != 0 || col != 0)
 				{
 					newItem.patternPointsList.Add(-row);
 					newItem.patternPointsList.Add(-col);
