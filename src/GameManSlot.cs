@@ -207,11 +207,13 @@ public class GameManSlot : MonoBehaviour
                 yield return new WaitForSeconds(0);
             }
 
-            // Lowered only when a matching child was found; if no child matches, the count taken
-            // when the animation started is never released.
+            // Lowered once the fade finishes; if no child matches, the count taken when the
+            // animation started is released after the loop instead.
             countOfAnimations--;
-            break;
+            yield break;
         }
+
+        countOfAnimations--;
     }
 
     public void StartCollectedAnim(float delay, bool toHalf = false)
