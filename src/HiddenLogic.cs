@@ -248,6 +248,7 @@ public class HiddenLogic : MonoBehaviour
 
         _items.Clear();
         _hiddenItemsDictionary.Clear();
+        rewardedItems.Clear();
         _tasksCompleted = 0;
 
         _typesForTasks.Clear();
@@ -468,19 +469,23 @@ public class HiddenLogic : MonoBehaviour
         List<HiddenConfig.HiddenItemType> items = new List<HiddenConfig.HiddenItemType>();
         items.AddRange(_hiddenConfig.itemTypes);
 
-        // These writes change the shared config objects, not copies, so the lowered chances
+        // The zero writes change the shared config objects, not copies, so those chances
         // persist into later rounds.
         if (Progress.Player.boughtSuits["Amigo"] == true)
             items.Find(type => type.typeName == "HatAmigo").chanceOfBecomingTask = 0f;
 
         if(Progress.gameEnergy.isInfinite)
             items.Find(type => type.typeName == "Fuel").chanceOfBecomingTask = 0f;
+
+        Dictionary<HiddenConfig.HiddenItemType, float> weights = new Dictionary<HiddenConfig.HiddenItemType, float>();
+        foreach (HiddenConfig.HiddenItemType type in items)
+            weights[type] = type.chanceOfBecomingTask;
         
         if (Progress.Player.boughtSuits["BoyScout"] == true || Progress.Player.boughtSuits["Tank"] == true)
-            items.Find (type => type.typeName == "KeySilver").chanceOfBecomingTask *= 0.5f;
+            weights[items.Find (type => type.typeName == "KeySilver")] *= 0.5f;
         
         if (Progress.Player.boughtSuits["UltraForce"] == true || Progress.Player.boughtSuits["Rasta"] == true)
-            items.Find (type => type.typeName == "KeyGold").chanceOfBecomingTask *= 0.5f;
+            weights[items.Find (type => type.typeName == "KeyGold")] *= 0.5f;
 
         _tasksCompleted = 0;
         for (int i = 0; i < _countOfTasks; i++)
@@ -488,7 +493,7 @@ public class HiddenLogic : MonoBehaviour
             float[] chances = new float[items.Count];
             for (int j = 0; j < items.Count; j++)
             {
-                chances[j] = items[j].chanceOfBecomingTask * 100 + (j > 0 ? chances[j - 1] : 0);
+                chances[j] = weights[items[j]] * 100 + (j > 0 ? chances[j - 1] : 0);
             }
 
             // The upper bound is exclusive, so a type with zero weight can never be chosen.
