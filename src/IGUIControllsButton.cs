@@ -108,11 +108,17 @@ public class IGUIControllsButton : MonoBehaviour {
     }
 
     /// <summary>
-    /// Resets the button about three frames (3 × 0.0167 s ≈ 0.05 s) after enabling, calling off
+    /// Resets a button that is not disabled about three frames (3 × 0.0167 s ≈ 0.05 s) after enabling, calling off
     /// twice in total, so no press survives re-activation.
     /// </summary>
     IEnumerator TMP() {
         yield return new WaitForSeconds(0.0167f * 3);
+        if (isLateDisable) {
+            isLateDisable = false;
+            Dis();
+            yield break;
+        }
+        if (type == Type.Disabled) yield break;
         Set(Type.Normal);
         if (off != null) off();
     }
