@@ -226,9 +226,9 @@ public class InterfaceControllersModel : MonoBehaviour
         {
             return;
         }
-        // oneCLick is static and is cleared before the fuel check. On the no-fuel paths it is
-        // reset here, and on success LoadLevel resets it. A second race click before either of
-        // these is dropped.
+        // oneCLick is static and is cleared before the fuel check. On the no-fuel paths and before
+        // the endless load it is reset here, and on race success LoadLevel resets it. A second race
+        // click before either of these is dropped.
         oneCLick = false;
         Audio.PlayAction(global::Audio.Action.OnStartGame);
         // The days counter is incremented and the save is written before fuel is checked, so a
@@ -255,6 +255,7 @@ public class InterfaceControllersModel : MonoBehaviour
         {
             if (GameEnergy.GetFuelForEndless() == true)
             {
+                oneCLick = true;
                 Game.LoadLevel(Game.Scene.TripEndless);
             }
             else
