@@ -21,6 +21,7 @@ public class InterfacePointerScroll : MonoBehaviour,  IPointerDownHandler, IPoin
 
 	public bool blockMovesOverPages = true;
     [SerializeField] private bool canMove = true;
+    private int canMoveRequest;
 
 	public CanvasScaler canvasScaler;
 	public RectTransform rectToScroll;
@@ -74,9 +75,10 @@ public class InterfacePointerScroll : MonoBehaviour,  IPointerDownHandler, IPoin
 
     public void SetCanMove(bool canMove, float waitTime = 0.0f)
     {
+        int request = ++canMoveRequest;
         if (waitTime > 0.0f)
         {
-            StartCoroutine(WaitAndCall(waitTime, () => SetCanMove(canMove)));
+            StartCoroutine(WaitAndCall(waitTime, () => { if (request == canMoveRequest) this.canMove = canMove; }));
             return;
         }
 
@@ -121,8 +123,8 @@ public class InterfacePointerScroll : MonoBehaviour,  IPointerDownHandler, IPoin
 			currentPage -= (int)Mathf.Sign(dragSpeed);
 		}
 		else{
-			// Abs makes dist never negative, so only the forward branch can fire from a slow drag.
-			float dist = Mathf.Abs( rectToScroll.anchoredPosition.x + scrollPages[currentPage].anchoredPosition.x);
+			// dist is positive when dragged toward the next page and negative toward the previous one.
+			float dist = -( rectToScroll.anchoredPosition.x + scrollPages[currentPage].anchoredPosition.x);
 			if(dist > sizeOfPage/2){
 				currentPage++;
 			}
@@ -200,7 +202,7 @@ public class InterfacePointerScroll : MonoBehaviour,  IPointerDownHandler, IPoin
 
         // Keeps the largest delta of the drag with the current direction's sign, feeding the flick
         // test on release.
-        dragSpeed = Mathf.Max(Mathf.Abs(eventData.delta.x), dragSpeed) * Mathf.Sign(eventData.delta.x);
+        dragSpeed = Mathf.Max(Mathf.Abs(eventData.delta.x), Mathf.Abs(dragSpeed)) * Mathf.Sign(eventData.delta.x);
 		rectToScroll.anchoredPosition += Vector2.right*eventData.delta.x * addMovementCoefficient / kAspectScreenCanvas;
     }
 
@@ -247,6 +249,7 @@ public class InterfacePointerScroll : MonoBehaviour,  IPointerDownHandler, IPoin
         isScrolling = true;
         // Input stays locked during the animation and for half a second after it ends.
         canMove = false;
+        int moveRequest = canMoveRequest;
 
         if (fromPage != toPage)
             OnBeginScroll(fromPage);
@@ -284,7 +287,8 @@ public class InterfacePointerScroll : MonoBehaviour,  IPointerDownHandler, IPoin
         if (EndCallBack != null)
             EndCallBack();
 
-        SetCanMove(true, 0.5f);
+        if (moveRequest == canMoveRequest)
+            SetCanMove(true, 0.5f);
 		yield break;
 	}
 }
