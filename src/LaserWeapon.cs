@@ -59,11 +59,11 @@ public class LaserWeapon : MonoBehaviour
 		sinusLine.SetVertexCount(countOfPoints);
 		for(int j=0;j<countOfPoints;j++)
 		{
-			float x = Mathf.Lerp(_startPoint.position.x, _endPoint.position.x,(float)j/countOfPoints);
+			Vector3 p = Vector3.Lerp(_startPoint.position, _endPoint.position,(float)j/countOfPoints);
 			// Phase in degrees: each point adds coofI degrees, so 100 points at 25 span 2500
 			// degrees, about seven waves.
 			float y =  Mathf.Sin (((j*coofI + tmpCoof*coofTmpCoof) * Mathf.Deg2Rad))*width;
-			Vector3 v = new Vector3 (x, y);
+			Vector3 v = p + new Vector3 (-Mathf.Sin(angle), Mathf.Cos(angle)) * y;
 			sinusLine.SetPosition(j, v);
 		}
 	}
