@@ -522,10 +522,13 @@ public class LevelGenerator : MonoBehaviour
         {
 			var nextEnemy = AIInPattern[ random.Next( 0, AIInPattern.Count)];
 			
-            // continue skips the min step, so this loop ends only by drawing a non-boss; a list
-            // holding only an already placed boss would never end.
+            // A boss drawn after one was placed is dropped from the choices, so the loop still
+            // ends when only bosses remain.
             if (bossExist && bossesNames.Contains (nextEnemy.AIName))
+            {
+                AIInPattern.Remove(nextEnemy);
                 continue;
+            }
           
 			var node = new EnemyNode();
 			node.name = nextEnemy.AIName;
