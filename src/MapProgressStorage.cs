@@ -70,10 +70,9 @@ public class MapProgressStorage : MonoBehaviour {
 				fromprogress = (int)(toPercent * roads [toroad - 1].fill.Length);
 			} else {
 				// On roads before the last, this starts the lit run at fromPercent of the first
-				// road and ends at that road's fill length, so every earlier road past the first
-				// repeats the same start point.
-				toprogress = (int)(fromPercent * roads [fromroad - 1].fill.Length);
-				fromprogress = roads [fromroad - 1].fill.Length;
+				// road and ends at the current road's fill length; roads past the first start at 0.
+				toprogress = (tmproad == fromroad) ? (int)(fromPercent * roads [fromroad - 1].fill.Length) : 0;
+				fromprogress = roads [tmproad - 1].fill.Length;
 			}
 
 			Road tmpRoad = roads [tmproad - 1];
