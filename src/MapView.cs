@@ -435,7 +435,7 @@ public class MapView : MonoBehaviour
                     {
                         mapProgressStorage.SetRoadProgress(mapProgressStorage.roads[i], 1f);
                     }
-                    if(currentLevelTrying != 4)
+                    if(current != 4)
                         mapProgressStorage.SetRoadProgress(mapProgressStorage.roads[current - 1], prog);
                 }
 
