@@ -50,9 +50,9 @@ public class Mine : MonoBehaviour, IItemBase
 
     public void Move()
     {
-        // Counts down by fixedDeltaTime inside Update, so the real time to explode depends on
+        // Counts down by deltaTime inside Update, so the real time to explode does not depend on
         // frame rate.
-        localTime -= Time.fixedDeltaTime;
+        localTime -= Time.deltaTime;
         if (localTime <= 0)
         {
             Explosion();
