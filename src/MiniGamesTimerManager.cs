@@ -34,8 +34,8 @@ public class MiniGamesTimerManager : MonoBehaviour {
             if(Progress.game.minigamesTimeReseted == false)
             {
                 Progress.game.minigamesTimeReseted = true;
-                Progress.game.lastGameManPlayedDate = System.DateTime.Now.ToString(dateFormat);
-                Progress.game.lastHiddenPlayedDate = System.DateTime.Now.ToString(dateFormat);
+                Progress.game.lastGameManPlayedDate = System.DateTime.Now.ToString(dateFormat, System.Globalization.CultureInfo.InvariantCulture);
+                Progress.game.lastHiddenPlayedDate = System.DateTime.Now.ToString(dateFormat, System.Globalization.CultureInfo.InvariantCulture);
             }
             return _instance;
         }
