@@ -7,8 +7,8 @@ public class NewPool : MonoBehaviour {
 	private static NewPool _instance;
 
 	/// <summary>
-	/// Finds a scene pool or creates one. Add and Get parent under storageOnScene, and only the
-	/// create branch sets it.
+	/// Finds a scene pool or creates one. Add and Get parent under storageOnScene, which the
+	/// getter sets to the pool's GameObject.
 	/// </summary>
 	public static NewPool instance
 	{
@@ -22,6 +22,7 @@ public class NewPool : MonoBehaviour {
 					storageOnScene = new GameObject("NewPool");
 					_instance = storageOnScene.AddComponent<NewPool>();
 				}
+				storageOnScene = _instance.gameObject;
 			}
 			return _instance;
 		}
