@@ -117,7 +117,11 @@ public class OtherPrefabsGenerator : GeneratorBase<GameNode.OtherPrefabNode, Oth
     public override void Restart(List<GameNode.OtherPrefabNode> list)
     {
         rStack.Clear();
-        // Active instances are only forgotten here, not deactivated.
+        // Active instances are deactivated so their pooled objects can be picked again.
+        foreach (var node in activeNodes)
+        {
+            node.gameObject.SetActive(false);
+        }
         activeNodes.Clear();
 
         for (int i = list.Count - 1; i >= 0; i--)
