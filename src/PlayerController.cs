@@ -582,6 +582,7 @@ public class PlayerController : MonoBehaviour
         // have run at least once. Both settings methods run again to restore full health and the
         // gun stats.
         StopCoroutine(_immortalCoroutine);
+        _immortalActive = false;
         IsRevived = true;
         PlayerSettings();
         UpdatePlayerSettings();
@@ -693,19 +694,20 @@ public class PlayerController : MonoBehaviour
     Coroutine _immortalCoroutine = null;
     float originalHealth = 0;
     float originalMaxHealth = 0;
+    bool _immortalActive = false;
     public void BecomeImmortal(float time = 3f)
     {
         // A second call cancels the running window and restores the saved health before a new
         // window starts. Without this, the new coroutine would save the 1e6 values as "original"
         // and keep them for good.
-        if (_immortalCoroutine != null)
+        if (_immortalCoroutine != null && _immortalActive)
         {
             StopCoroutine(_immortalCoroutine);
             HealthModule._Barrel.MaxValue = originalMaxHealth;
             HealthModule._Barrel.Value = originalHealth;
-            // OnHeathChanged is invoked with no null check, so at least one subscriber must exist
-            // when this runs.
-            OnHeathChanged(1f);
+            // OnHeathChanged is invoked only when a listener is subscribed.
+            if (OnHeathChanged != null)
+                OnHeathChanged(1f);
             HealthBar.Value = 1f;
         }
         _immortalCoroutine = StartCoroutine(ImmortalPlayerCycle(time));
@@ -719,12 +721,16 @@ public class PlayerController : MonoBehaviour
         // real pair is saved first. The bar and listeners are always shown as full (1), not the
         // true fraction.
         this.HealthModule._Barrel.Value = this.HealthModule._Barrel.MaxValue = 1e6f;
-        OnHeathChanged(1f);
+        _immortalActive = true;
+        if (OnHeathChanged != null)
+            OnHeathChanged(1f);
         HealthBar.Value = 1f;
         yield return new WaitForSeconds(time);
         this.HealthModule._Barrel.MaxValue = this.originalMaxHealth;
         this.HealthModule._Barrel.Value = this.originalHealth;
-        OnHeathChanged(1f);
+        _immortalActive = false;
+        if (OnHeathChanged != null)
+            OnHeathChanged(1f);
         HealthBar.Value = 1f;
     }
 
@@ -768,7 +774,8 @@ public class PlayerController : MonoBehaviour
         // directly, so it does not depend on Wound taking effect; Wound returns early while in the
         // car or revived.
         Wound(-HealthModule._Barrel.Value);
-        Death();
+        if (!isDie)
+            Death();
     }
 
     public void Move()
