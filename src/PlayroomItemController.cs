@@ -19,7 +19,8 @@ public class PlayroomItemController : MonoBehaviour {
 	public ItemType[] types;
     /// <summary>
     /// This format has no year, unlike the timer managers' format. ParseExact fills in the current
-    /// year, so a time saved in late December reads as months ahead once the year changes.
+    /// year, so a time saved in late December reads as months ahead once the year changes; such a
+    /// time is moved back a year.
     /// </summary>
     private const string dateFormat = "dd.MM HH:mm:ss";
     /// <summary>
@@ -71,6 +72,10 @@ public class PlayroomItemController : MonoBehaviour {
             return true;
         }
         DateTime? dateTime = System.DateTime.ParseExact(lastPlayTime, dateFormat, System.Globalization.CultureInfo.InvariantCulture);
+        if (dateTime.Value > DateTime.Now)
+        {
+            dateTime = dateTime.Value.AddYears(-1);
+        }
         var timeSpan = DateTime.Now - dateTime.Value;
         if (timeSpan.TotalSeconds >= secondsToWait)
         {
