@@ -83,7 +83,7 @@ public class PortalItem : MonoBehaviour
     /// </summary>
     IEnumerator GoToCar()
     {
-        float diff = transform.position.x - _car.transform.position.x;
+        float diff = transform.position.x - _car.transform.position.x - 7;
         float tLerp = 5;
         float counter = 0;
         float my = 0;
