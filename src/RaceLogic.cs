@@ -449,23 +449,22 @@ public class RaceLogic : MonoBehaviour
         }
 
         if (collectedCoins < 0) {
+            _prevDistanceCoins -= collectedCoins;
             distanceCoins += collectedCoins;
             collectedCoins = 0;
         }
 
         if (distanceCoins < 0) {
-            // The shortfall is stored so that Update keeps subtracting it from recomputed distance
-            // coins.
-            _prevDistanceCoins = -distanceCoins;
+            // The shortfall is paid from the saved currency, so it is not kept in the amount Update
+            // subtracts from recomputed distance coins.
+            _prevDistanceCoins += distanceCoins;
             Progress.game.currency += distanceCoins;
             distanceCoins = 0;
         }
 
         allCoins = enemyKilledCoins + collectedCoins + distanceCoins;
-        // The distance coins left after payment become the amount Update subtracts from its
-        // recomputed value. Each Update then rebuilds distanceCoins and subtracts
-        // _prevDistanceCoins again.
-        _prevDistanceCoins = distanceCoins;
+        // _prevDistanceCoins now holds all that revives took from distance coins, and Update
+        // subtracts it from its recomputed value.
     }
 
     private void player_OnWeaponChanged(float value)
@@ -713,9 +712,8 @@ public class RaceLogic : MonoBehaviour
     {
         guiLogic.SetReviveMenu(false, 0);
         guiLogic.IsPlayerDie = true;
+        // Candy is added inside SendMoneyToBank.
         SendMoneyToBank();
-        // Candy is added here and again inside SendMoneyToBank.
-        Progress.game.candy += candyOnLevel;
 
         Progress.statistics.distanceMaxReachedPrevious = Progress.statistics.distanceMaxReached;
         var levelDistance = (int)LevelGenerator.DistanceWithoutBonusAndLoop(player.transform.position.x);
@@ -759,7 +757,6 @@ public class RaceLogic : MonoBehaviour
         guiLogic.SetReviveMenu(false, 0);
         guiLogic.IsPlayerDie = true;
         SendMoneyToBank();
-        Progress.game.candy += candyOnLevel;
 
         if (!playerIsInCar) {
             Progress.statistics.distanceRun += (int)(player.transform.position.x - previousInOutPlayerPosition);
@@ -968,6 +965,7 @@ public class RaceLogic : MonoBehaviour
         }
 
         cachedDistanceMoney = this.distanceCoins;
+        _prevDistanceCoins = 0;
         this.prevLevelPosX = Mathf.Abs(player.transform.position.x - startPos.x + 50);
 
         int levelIndex = int.Parse(levelString[levelString.Length - 1]);
