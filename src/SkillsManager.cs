@@ -211,8 +211,9 @@ public class SkillsManager : MonoBehaviour
         {
             if (RaceLogic.instance.RaceIsFinished || !RaceLogic.instance.player.IsInCar)
             {
-                // An early exit skips the plane deactivation below, so only the shake is stopped
-                // here.
+                // An early exit skips the plane deactivation below, so the plane and the shake are
+                // stopped here.
+                warplane.gameObject.SetActive(false);
                 CarFollow.instance.shake.StopShake();
 
                 yield break;
