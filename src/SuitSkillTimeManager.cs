@@ -107,7 +107,7 @@ public class SuitSkillTimeManager : MonoBehaviour
 
     public void SaveTimeForSuitSkill(string activeSuit) 
     {
-        Progress.Player.suitsTimes[activeSuit] = DateTime.Now.ToString(dateFormat);
+        Progress.Player.suitsTimes[activeSuit] = DateTime.Now.ToString(dateFormat, CultureInfo.InvariantCulture);
     }
 
 	public int GetSuitIndexByType(string type)
