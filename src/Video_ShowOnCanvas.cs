@@ -48,6 +48,10 @@ public class Video_ShowOnCanvas : MonoBehaviour {
   public Text BunerLorvizoText;
 
   bool _loadIcons;
+  Texture2D _banerTexture;
+  Sprite _banerSprite;
+  Texture2D _icoTexture;
+  Sprite _icoSprite;
   bool _interstOff;
   bool _soundOn = true;
   string _downloadLink;
@@ -94,13 +98,13 @@ public class Video_ShowOnCanvas : MonoBehaviour {
     GoToBanerBut.gameObject.SetActive (false);
 
     PreloaderObj.SetActive (true);
-    yield return new WaitForSeconds (0.1f);
+    yield return new WaitForSecondsRealtime (0.1f);
 
     float _delayTime = 0;
     // Waits up to about 10 seconds for the lists to be filled elsewhere; giving up hands control
     // back through NoVideo.
     while (Video_Controller.instance.VideosInfoList.Count == 0) {
-			_delayTime += Time.deltaTime;
+			_delayTime += Time.unscaledDeltaTime;
 
 			if (_delayTime > 10) {
         NoVideo ();
@@ -111,7 +115,7 @@ public class Video_ShowOnCanvas : MonoBehaviour {
 
     _delayTime = 0;
     while (Video_Controller.instance.VideosPercentList.Count == 0) {
-			_delayTime += Time.deltaTime;
+			_delayTime += Time.unscaledDeltaTime;
 
 			if (_delayTime > 10) {
         NoVideo ();
@@ -169,7 +173,7 @@ public class Video_ShowOnCanvas : MonoBehaviour {
       yield return null;
     }
 
-    yield return new WaitForSeconds (0.1f);
+    yield return new WaitForSecondsRealtime (0.1f);
     if (!Interstitional) {
       Lorvizo.Analytics.AnalyticsManager.Log_Event ("cross_promotion", "rewarded", "start", -1);
     } else {
@@ -200,7 +204,7 @@ public class Video_ShowOnCanvas : MonoBehaviour {
 
         // The skip button ends the countdown at once by forcing both loop conditions to finish.
         if (!_interstOff) {
-          _SoundPercent += Time.deltaTime;
+          _SoundPercent += Time.unscaledDeltaTime;
           yield return null;
         } else {
 					_seconds = -1;
@@ -234,7 +238,7 @@ public class Video_ShowOnCanvas : MonoBehaviour {
   }
 
   IEnumerator DownloadIcoImg (int index) {
-    yield return new WaitForSeconds (0.01f);
+    yield return new WaitForSecondsRealtime (0.01f);
 
     WWW www = new WWW (Video_Controller.instance.VideosInfoList[index].IcoLink);
     yield return www;
@@ -250,6 +254,8 @@ public class Video_ShowOnCanvas : MonoBehaviour {
 
       BanerIco.texture = sprite2.texture;
       VideoDownloadIco.texture = sprite2.texture;
+      _icoSprite = sprite2;
+      _icoTexture = tempTexture;
 
       sprite2 = null;
       tempTexture = null;
@@ -278,6 +284,8 @@ public class Video_ShowOnCanvas : MonoBehaviour {
       var sprite2 = Sprite.Create(tempTexture, rect, new Vector2(0.5f,0.5f));
 
       BanerImg.texture = sprite2.texture;
+      _banerSprite = sprite2;
+      _banerTexture = tempTexture;
 
       sprite2 = null;
       tempTexture = null;
@@ -354,6 +362,21 @@ public class Video_ShowOnCanvas : MonoBehaviour {
       StartCoroutine (DelayToEndVideo());
     } else {
       Destroy (gameObject);
+    }
+  }
+
+  void OnDestroy () {
+    if (_banerSprite != null) {
+      Destroy (_banerSprite);
+    }
+    if (_banerTexture != null) {
+      Destroy (_banerTexture);
+    }
+    if (_icoSprite != null) {
+      Destroy (_icoSprite);
+    }
+    if (_icoTexture != null) {
+      Destroy (_icoTexture);
     }
   }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Coroutine and yield instructions (WaitForSeconds, WaitForFixedUpdate, CustomYieldInstruction).
+// Stand-in for Unity's Coroutine and yield instructions (WaitForSeconds, WaitForFixedUpdate, WaitForSecondsRealtime, CustomYieldInstruction).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +14,13 @@ namespace UnityEngine
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        readonly float until;
+        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
+        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
+    }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
