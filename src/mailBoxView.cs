@@ -67,6 +67,18 @@ public class mailBoxView : mailBoxModel
     {
         base.OnDisable();
         QuitGame.OnQuitAction -= Closewindow;
+        DetachEvents();
+    }
+
+    private void DetachEvents()
+    {
+        _buttonAskFriend.onClick.RemoveListener(OnBtnShowAskClick);
+        _buttonEndFuelClose.onClick.RemoveListener(OnButtonCloseEndFuelClick);
+        _buttonMesagesClose.onClick.RemoveListener(OnButtonClosemailClick);
+        _buttonCheskAllMesage.onClick.RemoveListener(OnBtnCheckAllClick);
+        _buttonSend.onClick.RemoveListener(OnBtnSendClisk);
+        _buttonAccept.onClick.RemoveListener(OnBtnAcceptClick);
+        _buttonGetFuel.onClick.RemoveListener(OnButtonGetFuelClick);
     }
 
     private void AttachEvents()
@@ -336,6 +348,7 @@ public class mailBoxView : mailBoxModel
 
     private void OnButtonCloseEndFuelClick()
     {
+        current = window.defaul;
         ActiveAnimation.Play(_animationShadow, "shade_hide", AnimationOrTween.Direction.Forward);
         ActiveAnimation findAndPlay = ActiveAnimation.Play(_animationPanel, "pane_hide", AnimationOrTween.Direction.Forward);
         // State restore and deactivation wait for the hide animation to finish, so the panel stays
@@ -350,6 +363,7 @@ public class mailBoxView : mailBoxModel
 
     private void OnButtonClosemailClick()
     {
+        current = window.defaul;
         ActiveAnimation.Play(_animationShadow, "shade_hide", AnimationOrTween.Direction.Forward);
         ActiveAnimation findAndPlay = ActiveAnimation.Play(_animationPanel, "pane_hide", AnimationOrTween.Direction.Forward);
         findAndPlay.onFinished.Add(new EventDelegate(() =>
