@@ -60,7 +60,7 @@ public class FreeCandyModel : IFreeCandyController
 	{
 		Progress.game.candy++;
 		// Must match the format FreeCandyView reads with ParseExact, or opening the panel throws.
-		Progress.game.lastVideoWatchedTime = DateTime.Now.ToString("dd.MM HH:mm:ss");
+		Progress.game.lastVideoWatchedTime = DateTime.Now.ToString("dd.MM HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 		_view.CheckTimer();
 		if (_callBack != null)
 		{

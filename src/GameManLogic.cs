@@ -50,7 +50,7 @@ public class GameManLogic : MonoBehaviour
 	{
 		string format = "yyyy.dd.MM HH:mm:ss";
 
-		Progress.game.lastGameManPlayedDate = System.DateTime.Now.ToString(format);
+		Progress.game.lastGameManPlayedDate = System.DateTime.Now.ToString(format, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public bool CanOpenSlot()

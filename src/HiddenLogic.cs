@@ -113,7 +113,7 @@ public class HiddenLogic : MonoBehaviour
     public void SetTime()
     {
         string format = "yyyy.dd.MM HH:mm:ss";
-        Progress.game.lastHiddenPlayedDate = DateTime.Now.ToString(format);
+        Progress.game.lastHiddenPlayedDate = DateTime.Now.ToString(format, System.Globalization.CultureInfo.InvariantCulture);
     }
 
 
