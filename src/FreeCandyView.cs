@@ -62,6 +62,10 @@ public class FreeCandyView : MonoBehaviour, IFreeCandyView
 			return true;
 		}
 		lastTime = DateTime.ParseExact(lastVideoWatchedTime, "dd.MM HH:mm:ss", CultureInfo.InvariantCulture);
+		if (lastTime.Value > DateTime.Now)
+		{
+			lastTime = lastTime.Value.AddYears(-1);
+		}
 		if ((DateTime.Now - lastTime.Value).TotalSeconds >= 180.0)
 		{
 			return true;
