@@ -53,8 +53,7 @@ public class AirStrikeRocket : MonoBehaviour
             
 			Pool.Animate (Pool.Particles.explosionRed, collider.contacts [0].point);
 
-			// The body that is hit directly can take damage twice, once here and again from the
-			// area loop if it lies in range.
+			// The body that is hit directly takes damage here, and the area loop skips it.
 			collider.transform.SendMessageUpwards ("AddDamage",_info,SendMessageOptions.DontRequireReceiver);
 
 			// At most 20 colliders are found. Only Object- and Enemy-tagged rigidbodies receive
@@ -63,7 +62,7 @@ public class AirStrikeRocket : MonoBehaviour
 
 			for(int i = 0; i< hitColliders.Length && i < count; i++)
 			{
-				if (hitColliders [i].attachedRigidbody != null)
+				if (hitColliders [i].attachedRigidbody != null && hitColliders [i].attachedRigidbody != collider.rigidbody)
 					if (hitColliders [i].attachedRigidbody.CompareTag ("Object") || hitColliders[i].attachedRigidbody.CompareTag("Enemy")) 
 					{
 						hitColliders[i].transform.SendMessageUpwards ("AddDamage",_info,SendMessageOptions.DontRequireReceiver);
