@@ -32,6 +32,11 @@ public class GameManPreGameWindow : MonoBehaviour
 		}
 	}
 
+	private void OnDisable()
+	{
+		_playButton.onClick.RemoveListener(OnPlayClick);
+	}
+
 	private void OnPlayClick()
 	{
 		HidePlayWindow();
