@@ -395,7 +395,7 @@ namespace Game.Tests
         HiddenLogic hiddenLogic;
         HiddenTaskContainer[] tasks;
         List<Button> items;
-        Button fakeButton, buyTimeButton, finalButton;
+        Button fakeButton, buyTimeButton, finalButton, refreshButton;
         Text hiddenTimerText;
 
         static HiddenConfig.HiddenItemType ItemType(string name, float currency, bool booster = false)
@@ -477,6 +477,8 @@ namespace Game.Tests
 
             finalPanel = Hidden("Final", root.transform);
             finalButton = Add<Button>("Ok", finalPanel.transform);
+            refreshButton = Add<Button>("Refresh", finalPanel.transform);
+            refreshButton.onClick.AddListener(hiddenLogic.OnRefreshClick);   // the scene wires this button
             hiddenTimerText = Add<Text>("Time", root.transform);
             Set(view, "_hiddenLogic", hiddenLogic, "_itemsContainer", map, "_taskContainers", tasks, "_timerText", hiddenTimerText,
                 "_finishWindow", timeUpWindow, "_leaveGameWindow", Hidden("Leave", root.transform), "_sceneClearedMessage", Hidden("Cleared", root.transform),
@@ -498,9 +500,9 @@ namespace Game.Tests
         void AssertCredited(IEnumerable<string> found)
         {
             Assert.Equal((int)found.Sum(type => hiddenConfig.itemTypes.Find(t => t.typeName == type).currency), Progress.game.currency);
-            Assert.Equal(found.Contains("Magnet") ? 1 : 0, Progress.game.boostMagnet);
-            Assert.Equal(found.Contains("KeySilver") ? 1 : 0, Progress.game.silverKeys);
-            Assert.Equal(found.Contains("Sock") ? 1f : 0f, Progress.achievements.MasterOfTheSocks.counter);
+            Assert.Equal(found.Count(type => type == "Magnet"), Progress.game.boostMagnet);
+            Assert.Equal(found.Count(type => type == "KeySilver"), Progress.game.silverKeys);
+            Assert.Equal(found.Count(type => type == "Sock"), Progress.achievements.MasterOfTheSocks.counter);
         }
 
         [Fact]
@@ -568,6 +570,15 @@ namespace Game.Tests
             Assert.True(finalPanel.activeSelf);
             AssertCredited(found.Select(TypeOf));
 
+            refreshButton.onClick.Invoke();            // another round: only its own finds are added
+            var again = ItemsToFind();
+            Assert.Equal(3, again.Count);
+            foreach (var item in again)
+                item.onClick.Invoke();
+            EngineLoop.Run(5f);
+            Assert.True(finalPanel.activeSelf);
+            AssertCredited(found.Concat(again).Select(TypeOf));
+
             finalButton.onClick.Invoke();
             Assert.False(hiddenRoot.activeSelf);
             Assert.False(MiniGamesTimerManager.Instance.CanPlayHidden());
@@ -587,6 +598,25 @@ namespace Game.Tests
             EngineLoop.Step();
             Assert.True(playButtons[2].gameObject.activeSelf);
             Assert.False(playButtons[1].gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void MiniGamesWaitTheirTimeOnAThaiDevice()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");     // Buddhist calendar years
+            try
+            {
+                Progress.game.minigamesTimeReseted = false;
+                Playroom();
+                EngineLoop.Run(0.1f);
+                Assert.False(playButtons[2].gameObject.activeSelf);
+                Assert.Contains(timerTexts[2].text, new[] { "09:59", "10:00" });
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

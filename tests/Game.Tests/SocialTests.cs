@@ -117,12 +117,14 @@ namespace Game.Tests
             var view = UI<mailBoxView>("mailbox");
             var list = Node("List", null);
             GameObject endFuel = Node("EndFuel", null), mail = Node("Mail", null), acceptNo = Node("AcceptNo", null), sendNo = Node("SendNo", null);
-            Button ask = UI<Button>("Ask"), send = UI<Button>("Send"), accept = UI<Button>("Accept");
+            Button ask = UI<Button>("Ask"), send = UI<Button>("Send"), accept = UI<Button>("Accept"), checkAll = UI<Button>("CheckAll");
             Set(view, ("_windowEndFuel", endFuel), ("_buttonEndFuelClose", UI<Button>("Close")), ("_buttonGetFuel", UI<Button>("GetFuel")),
                 ("_buttonAskFriend", ask), ("_windowMail", mail), ("_labelmail", Node("MailLabel", null)), ("_buttonMesagesClose", UI<Button>("MailClose")),
-                ("_buttonCheskAllMesage", UI<Button>("CheckAll")), ("_buttonAccept", accept), ("_buttonAcceptNo", acceptNo),
+                ("_buttonCheskAllMesage", checkAll), ("_buttonAccept", accept), ("_buttonAcceptNo", acceptNo),
                 ("_labelAskl", Node("AskLabel", null)), ("_buttonSend", send), ("_buttonSendNo", sendNo), ("_conteiner", MailRow(list.transform)),
                 ("Shade", Node("Shade", null)), ("parent", list), ("_animationShadow", UI<Animation>("Shadow")), ("_animationPanel", UI<Animation>("Panel")));
+            canvas.SetActive(true);
+            canvas.SetActive(false); // the game hides the mailbox and shows it again
             canvas.SetActive(true);
 
             view.OnBtnShowEndFuelClick();
@@ -134,7 +136,9 @@ namespace Game.Tests
             Assert.True(mail.activeSelf);
             var rows = Children(list.transform).Select(g => g.GetComponent<mailBoxContainer>()).ToList();
             Assert.Equal(new[] { "Ann", "Bob" }, rows.Select(r => r.user.username));
-            rows[1]._togleSend.isOn = true;
+            checkAll.onClick.Invoke();
+            Assert.All(rows, r => Assert.True(r._togleSend.isOn));
+            rows[0]._togleSend.isOn = false;
             Assert.True(send.gameObject.activeSelf);
             send.onClick.Invoke();
             var asked = Assert.Single(FBLeaderboard.Sent);
@@ -165,9 +169,9 @@ namespace Game.Tests
             Set(messages, ("content", Node("Content", messages.transform)), ("messagePrefab", Row("Message", "Title", "Text")),
                 ("scrollHandle", UI<Image>("Handle")), ("_pMessageBtnCheckAll", checkAll), ("_pMessageBtnAccept", accept));
             var askFriends = UI<AskFriendsScroll>("AskFriends");
-            Button send = UI<Button>("Send");
+            Button send = UI<Button>("Send"), askAll = UI<Button>("CheckAll");
             Set(askFriends, ("content", Node("Content", askFriends.transform)), ("friendPrefab", Row("Friend", "Name")),
-                ("scrollHandle", UI<Image>("Handle")), ("_btnChekAll", UI<Button>("CheckAll")), ("_btnSend", send));
+                ("scrollHandle", UI<Image>("Handle")), ("_btnChekAll", askAll), ("_btnSend", send));
             canvas.SetActive(true);
             EngineLoop.Step();
 
@@ -182,6 +186,9 @@ namespace Game.Tests
             Assert.Equal(Kind.AskFor, asked.ActionType);
             Assert.Equal(new[] { "1001", "1003" }, asked.To);
             Assert.Equal(new[] { true, false, true }, friendRows.Select(r => r.transform.Find("Check").gameObject.activeSelf));
+            friendRows[1].GetComponent<Button>().onClick.Invoke();
+            askAll.onClick.Invoke(); // every row is ticked, so Check All flips them all, the asked ones with hidden toggles too
+            Assert.Empty(EngineLoop.Errors);
 
             var messageRows = Children(messages.content.transform);
             Assert.Equal(new[] { "Bob", "Ann" }, messageRows.Select(r => Text(r, "Text"))); // asks first, then gifts
