@@ -67,20 +67,17 @@ public class CoinAnimationItem : MonoBehaviour
     {
         this.timeCounter += Time.deltaTime;
         // The burst lasts 0.69 s. A single icon skips it and homes in at once.
-        bool flag = (this.part == 0 && this.timeCounter > 0.69f) || this.single;
-        if (flag)
+        if ((this.part == 0 && this.timeCounter > 0.69f) || this.single)
         {
             this.part = 1;
         }
-        bool flag2 = this.part == 0;
-        if (flag2)
+        if (this.part == 0)
         {
             this.FirstPart();
         }
         else
         {
-            bool flag3 = this.part == 1;
-            if (flag3)
+            if (this.part == 1)
             {
                 this.SecondPart();
             }
@@ -101,16 +98,12 @@ public class CoinAnimationItem : MonoBehaviour
         this.speed += 0.2f * this.k;
         Vector3 vector = this._finishPoint - base.transform.position;
         // The direction is recomputed every frame, so the icon homes in on the target.
-        float num = Mathf.Atan2(vector.y, vector.x);
-        float f = num;
-        float num2 = Mathf.Cos(f);
-        float num3 = Mathf.Sin(f);
-        base.transform.Translate(new Vector3(num2 * this.speed * Time.deltaTime, num3 * this.speed * Time.deltaTime));
+        float direction = Mathf.Atan2(vector.y, vector.x);
+        base.transform.Translate(new Vector3(Mathf.Cos(direction) * this.speed * Time.deltaTime, Mathf.Sin(direction) * this.speed * Time.deltaTime));
         // In hidden mode the distance ignores z. Otherwise z counts too.
-        float num4 = this._isHidden ? Mathf.Sqrt(vector.x * vector.x + vector.y * vector.y) : vector.magnitude;
-        float num5 = this._isHidden ? 0.5f : 20f;
-        bool flag = num4 < num5;
-        if (flag)
+        float distance = this._isHidden ? Mathf.Sqrt(vector.x * vector.x + vector.y * vector.y) : vector.magnitude;
+        float arrivalDistance = this._isHidden ? 0.5f : 20f;
+        if (distance < arrivalDistance)
         {
             // Deactivated before the callback, which returns the item to the pool.
             base.gameObject.SetActive(false);

@@ -98,12 +98,12 @@ public class CoinsAnimation : MonoBehaviour
     private IEnumerator Spawn(int coinsGo, Transform startPoint, bool hidden = false, bool isCoin = true)
     {
         // In hidden mode the count is fixed: 15 coin icons or 5 fuel icons, whatever the amount.
-        int num = hidden ? ((!isCoin) ? 5 : 15) : this.GetCoinsCount(coinsGo);
+        int iconCount = hidden ? ((!isCoin) ? 5 : 15) : this.GetCoinsCount(coinsGo);
         this.totalCountOfCoins = this.countCoints;
         CoinsAnimation.countOfCoinsFlying = 0;
         CoinsAnimation.countOfCoinsFlyingTotal = 0;
         List<CoinAnimationItem> cms = new List<CoinAnimationItem>();
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < iconCount; i++)
         {
             CoinAnimationItem freeCoin = this.GetFreeCoin();
             if (hidden)
@@ -115,12 +115,12 @@ public class CoinsAnimation : MonoBehaviour
             // The amount goes in as countOfCoinItems and the icon count as countOfCoins. In
             // OnCoinDestroy these arrive as totalCountOfItems and totalCurrency, so each icon is
             // worth amount / icons.
-            cms[i].Init(startPoint.position, this.pointB.position, new Action<CoinAnimationItem, int, int, bool>(this.OnCoinDestroy), num == 1, num / 5, this.countCoints, num, isCoin, hidden);
+            cms[i].Init(startPoint.position, this.pointB.position, new Action<CoinAnimationItem, int, int, bool>(this.OnCoinDestroy), iconCount == 1, iconCount / 5, this.countCoints, iconCount, isCoin, hidden);
         }
         // Set after every icon is initialized, so the check in OnCoinDestroy matches only on the
         // first arrival, which starts the looping sound.
         CoinsAnimation.countOfCoinsFlyingTotal = CoinsAnimation.countOfCoinsFlying;
-        for (int j = 0; j < num; j++)
+        for (int j = 0; j < iconCount; j++)
         {
             cms[j].gameObject.SetActive(true);
             // Icons are released 0.025 s apart.
@@ -131,27 +131,18 @@ public class CoinsAnimation : MonoBehaviour
 
     private CoinAnimationItem GetFreeCoin()
     {
-        CoinAnimationItem result;
-        bool flag = this.pool.Count > 0;
-        if (flag)
+        if (this.pool.Count > 0)
         {
             CoinAnimationItem coinAnimationItem = this.pool.Last<CoinAnimationItem>();
             this.pool.Remove(coinAnimationItem);
-            result = coinAnimationItem;
+            return coinAnimationItem;
         }
-        else
-        {
-            GameObject o = UnityEngine.Object.Instantiate<GameObject>(this.coinPrefab);
-            CoinAnimationItem component = o.GetComponent<CoinAnimationItem>();
-            result = component;
-        }
-        return result;
+        return UnityEngine.Object.Instantiate<GameObject>(this.coinPrefab).GetComponent<CoinAnimationItem>();
     }
 
     public void StopMusic()
     {
-        bool flag = CoinsAnimation.audioAction != null;
-        if (flag)
+        if (CoinsAnimation.audioAction != null)
         {
             CoinsAnimation.audioAction.Stop();
         }
@@ -160,11 +151,9 @@ public class CoinsAnimation : MonoBehaviour
 
     private void OnCoinDestroy(CoinAnimationItem coin, int totalCountOfItems, int totalCurrency, bool isCoin = true)
     {
-        bool flag = CoinsAnimation.countOfCoinsFlying == CoinsAnimation.countOfCoinsFlyingTotal;
-        if (flag)
+        if (CoinsAnimation.countOfCoinsFlying == CoinsAnimation.countOfCoinsFlyingTotal)
         {
-            bool flag2 = CoinsAnimation.audioAction == null || !CoinsAnimation.isPlaying;
-            if (flag2)
+            if (CoinsAnimation.audioAction == null || !CoinsAnimation.isPlaying)
             {
                 CoinsAnimation.isPlaying = true;
                 CoinsAnimation.audioAction = Audio.PlayAction(Audio.Action.OnHiddenScore);
@@ -173,8 +162,7 @@ public class CoinsAnimation : MonoBehaviour
             }
         }
         CoinsAnimation.countOfCoinsFlying--;
-        bool flag3 = isCoin;
-        if (flag3)
+        if (isCoin)
         {
             // The share uses integer division. Hidden with 37 coins gives 15 icons worth 2 each,
             // and the remaining 7 are added on the last arrival.
@@ -182,14 +170,12 @@ public class CoinsAnimation : MonoBehaviour
         }
         else
         {
-            int num = totalCountOfItems / totalCurrency;
+            int share = totalCountOfItems / totalCurrency;
             // When there are fewer fuel units than icons, the share is 0. Exactly one fuel is then
             // added, on the arrival that leaves 3 icons flying.
-            bool flag4 = num < 1;
-            if (flag4)
+            if (share < 1)
             {
-                bool flag5 = CoinsAnimation.countOfCoinsFlying == 3;
-                if (flag5)
+                if (CoinsAnimation.countOfCoinsFlying == 3)
                 {
                     GameEnergy.AddFuel(1);
                 }
@@ -200,37 +186,30 @@ public class CoinsAnimation : MonoBehaviour
             }
         }
         // Unity's bool conversion is also false for a destroyed Text.
-        bool flag6 = this.text;
-        if (flag6)
+        if (this.text)
         {
             this.text.text = Progress.game.currency.ToString();
         }
-        bool flag7 = this.textFuel;
-        if (flag7)
+        if (this.textFuel)
         {
             this.textFuel.text = Progress.gameEnergy.energy.ToString();
         }
         this.pool.Add(coin);
-        bool flag8 = CoinsAnimation.countOfCoinsFlying == 0;
-        if (flag8)
+        if (CoinsAnimation.countOfCoinsFlying == 0)
         {
             // audioAction was assigned on the first arrival, so it is set by the time the last
             // icon lands.
             CoinsAnimation.audioAction.Stop();
             CoinsAnimation.isPlaying = false;
-            bool flag9 = this.OnAnimationFinished != null;
-            if (flag9)
+            if (this.OnAnimationFinished != null)
             {
                 this.OnAnimationFinished();
             }
-            bool flag10 = isCoin;
-            if (flag10)
+            if (isCoin)
             {
                 // This adds the integer-division remainder. For 350 over 25 icons it is 0.
-                int num2 = totalCountOfItems / totalCurrency;
-                int num3 = num2 * totalCurrency;
-                int num4 = totalCountOfItems - num3;
-                Progress.game.currency += num4;
+                int remainder = totalCountOfItems - totalCountOfItems / totalCurrency * totalCurrency;
+                Progress.game.currency += remainder;
                 this.text.text = Progress.game.currency.ToString();
             }
         }
