@@ -43,15 +43,13 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
         FBLeaderboard.OnRequestComplete += new Action<List<string>>(this.OnRequestComplete);
         this.ClearRequests();
         this.UpdateScroll(this.GetUniqueRequests());
-        bool flag = this._pMessageBtnCheckAll != null;
-        if (flag)
+        if (this._pMessageBtnCheckAll != null)
         {
             // Listeners are added on enable and removed on disable, so reopening the panel never
             // stacks duplicate handlers.
             this._pMessageBtnCheckAll.onClick.AddListener(new UnityAction(this.ClickCheckAll));
         }
-        bool flag2 = this._pMessageBtnAccept != null;
-        if (flag2)
+        if (this._pMessageBtnAccept != null)
         {
             this._pMessageBtnAccept.onClick.AddListener(new UnityAction(this.ClickAccept));
         }
@@ -66,13 +64,11 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
             UnityEngine.Object.Destroy(this.destroyOnDisable[0]);
             this.destroyOnDisable.RemoveAt(0);
         }
-        bool flag = this._pMessageBtnCheckAll != null;
-        if (flag)
+        if (this._pMessageBtnCheckAll != null)
         {
             this._pMessageBtnCheckAll.onClick.RemoveAllListeners();
         }
-        bool flag2 = this._pMessageBtnAccept != null;
-        if (flag2)
+        if (this._pMessageBtnAccept != null)
         {
             this._pMessageBtnAccept.onClick.RemoveAllListeners();
         }
@@ -102,8 +98,7 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
     private void ClickCheckAll()
     {
         List<ReqGOCheck> source = this.allRequests.FindAll((ReqGOCheck r) => !r.isChecked);
-        bool flag = source.Count > 0;
-        if (flag)
+        if (source.Count > 0)
         {
             source.ForEach(delegate (ReqGOCheck r)
             {
@@ -165,8 +160,7 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
         }
         this.allRequests.ForEach(delegate (ReqGOCheck r)
         {
-            bool flag = r.isChecked && r.request.ActionType == FBRequest.FBRequestActionType.Send;
-            if (flag)
+            if (r.isChecked && r.request.ActionType == FBRequest.FBRequestActionType.Send)
             {
                 this.destroyOnDisable.Add(r.gameObject);
             }
@@ -175,12 +169,10 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
         this.allRequests.RemoveAll((ReqGOCheck r) => r.isChecked && r.request.ActionType == FBRequest.FBRequestActionType.Send);
         // The panel closes only when no row is left. After accepting asks alone, this happens in
         // OnRequestComplete instead.
-        bool flag2 = this.allRequests.Count == 0;
-        if (flag2)
+        if (this.allRequests.Count == 0)
         {
             DialogWindowView dialogWindowView = UnityEngine.Object.FindObjectOfType<DialogWindowView>();
-            bool flag3 = dialogWindowView != null;
-            if (flag3)
+            if (dialogWindowView != null)
             {
                 dialogWindowView.SetPanel(DialogWindowModel.DialogType.Messages, false);
             }
@@ -193,8 +185,7 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
     /// </summary>
     private void OnRequestComplete(List<string> ids)
     {
-        bool flag = ids == null;
-        if (!flag)
+        if (ids != null)
         {
             List<ReqGOCheck> reqs = this.allRequests.FindAll((ReqGOCheck r) => ids.Contains(r.request.FromId) && r.request.ActionType == FBRequest.FBRequestActionType.AskFor);
             foreach (ReqGOCheck current in reqs)
@@ -204,19 +195,16 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
             }
             this.allRequests.ForEach(delegate (ReqGOCheck r)
             {
-                bool flag2 = reqs.Contains(r);
-                if (flag2)
+                if (reqs.Contains(r))
                 {
                     this.destroyOnDisable.Add(r.gameObject);
                 }
             });
             this.allRequests.RemoveAll((ReqGOCheck r) => reqs.Contains(r));
-            bool flag3 = this.allRequests.Count == 0;
-            if (flag3)
+            if (this.allRequests.Count == 0)
             {
                 DialogWindowView dialogWindowView = UnityEngine.Object.FindObjectOfType<DialogWindowView>();
-                bool flag4 = dialogWindowView != null;
-                if (flag4)
+                if (dialogWindowView != null)
                 {
                     dialogWindowView.SetPanel(DialogWindowModel.DialogType.Messages, false);
                 }
@@ -239,12 +227,11 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
     private void UpdateScroll(List<FBRequest> list)
     {
         this.ClearRequests();
-        float num = 0f;
+        float rowStep = 0f;
         for (int i = 0; i < list.Count; i++)
         {
             // Deleted requests get no row, but the index i and list.Count still count them.
-            bool flag = list[i].State == FBRequest.FBRequestState.Deleted;
-            if (!flag)
+            if (list[i].State != FBRequest.FBRequestState.Deleted)
             {
                 GameObject go = UnityEngine.Object.Instantiate<GameObject>(this.messagePrefab);
                 // SetParent keeps world scale by default, so the local scale is reset to 1
@@ -257,11 +244,11 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
                 });
                 this.MarkAs(go, list[i]);
                 go.transform.localScale = new Vector3(1f, 1f, 1f);
-                RectTransform component = go.GetComponent<RectTransform>();
+                RectTransform rowRect = go.GetComponent<RectTransform>();
                 // The row step is the prefab height plus a 5-unit gap. A 60-high row puts row i at
-                // -65·i. If no row is built, num stays 0 and the content height becomes 0.
-                num = component.sizeDelta.y + 5f;
-                component.localPosition = new Vector2(0f, -num * (float)i);
+                // -65·i. If no row is built, rowStep stays 0 and the content height becomes 0.
+                rowStep = rowRect.sizeDelta.y + 5f;
+                rowRect.localPosition = new Vector2(0f, -rowStep * i);
                 this.allRequests.Add(new ReqGOCheck
                 {
                     gameObject = go,
@@ -270,8 +257,8 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
                 });
             }
         }
-        RectTransform component2 = this.content.GetComponent<RectTransform>();
-        component2.sizeDelta = new Vector2(base.GetComponent<RectTransform>().sizeDelta.x, num * (float)list.Count);
+        RectTransform contentRect = this.content.GetComponent<RectTransform>();
+        contentRect.sizeDelta = new Vector2(base.GetComponent<RectTransform>().sizeDelta.x, rowStep * list.Count);
     }
 
     private void MarkAs(GameObject go, FBRequest req)
@@ -294,8 +281,7 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
         // The avatar is replaced only when the sender is found in FBLeaderboard.users. Otherwise
         // the prefab's image stays.
         FBUser fBUser = FBLeaderboard.users.Find((FBUser fbu) => fbu.userID.Equals(req.FromId));
-        bool flag = fBUser != null;
-        if (flag)
+        if (fBUser != null)
         {
             go.transform.Find("mask").Find("Avatar").GetComponent<RawImage>().texture = fBUser.image;
         }
@@ -308,8 +294,7 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
     {
         this.snd_click.StopAndPlay();
         ReqGOCheck reqGOCheck = this.allRequests.Find((ReqGOCheck r) => go == r.gameObject);
-        bool flag = reqGOCheck != null;
-        if (flag)
+        if (reqGOCheck != null)
         {
             Toggle componentInChildren = reqGOCheck.gameObject.GetComponentInChildren<Toggle>();
             componentInChildren.isOn = !componentInChildren.isOn;
@@ -329,8 +314,7 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
     /// </summary>
     public void OnEndDrag(PointerEventData eventData)
     {
-        bool flag = this._hideScroll != null;
-        if (flag)
+        if (this._hideScroll != null)
         {
             base.StopCoroutine(this._hideScroll);
             this._hideScroll = null;
@@ -362,8 +346,7 @@ public class MessagesScroll : MonoBehaviour, IEndDragHandler, IDragHandler
     /// </summary>
     public void OnDrag(PointerEventData eventData)
     {
-        bool flag = !this.scrollHandle.enabled;
-        if (flag)
+        if (!this.scrollHandle.enabled)
         {
             this.scrollHandle.enabled = true;
         }
