@@ -87,15 +87,15 @@ public class PortalItem : MonoBehaviour
         float tLerp = 5;
         float counter = 0;
         float my = 0;
-        bool flag = false;
+        bool carEntered = false;
         while (counter < tLerp)
         {
-            if(!flag && counter >= tLerp*(0.72f))
+            if(!carEntered && counter >= tLerp*(0.72f))
             {
                 OnCarEnterPortalAct?.Invoke();
                 _isEnabled = false;
                 _haveToSlowCar = false;
-                flag = true;
+                carEntered = true;
             }
 
             counter += Time.deltaTime;

@@ -19,7 +19,7 @@ public class Shadow : MonoBehaviour
     
     public Vector3 offset = Vector3.zero;
 
-    private bool flag = true;
+    private bool shadowShown = true;
 
     public void ForceShowShadow()
     {
@@ -126,7 +126,7 @@ public class Shadow : MonoBehaviour
         {
             if (GameTrigger.isInHouse ==true)
             {
-                flag = false;
+                shadowShown = false;
                 if (transformShadow)
                 {
                     transformShadow.gameObject.SetActive(false);
@@ -134,7 +134,7 @@ public class Shadow : MonoBehaviour
             }
             else if(GameTrigger.isInHouse==false)
             {
-                flag = true;
+                shadowShown = true;
                 if (transformShadow)
                 {
                     transformShadow.gameObject.SetActive(true);
@@ -143,7 +143,7 @@ public class Shadow : MonoBehaviour
         }
 
 		// Objects narrower than 1 unit get no shadow.
-		if (transformShadow == null || size < 1 || !flag) return;
+		if (transformShadow == null || size < 1 || !shadowShown) return;
 
 		// Two rays start 10 units above the object's left and right edges and reach 160 units
 		// down, sampling the ground under each edge.

@@ -9,7 +9,7 @@ public class ShakingCoins : MonoBehaviour
     public float time = 1, widthShake = 2;
     public float timeScale = 1, maxScale = 1.2f;
 
-    private IEnumerator snake = null, scale = null;
+    private IEnumerator shake = null, scale = null;
     private bool flag = true;
 
     public void OnEnable()
@@ -21,14 +21,14 @@ public class ShakingCoins : MonoBehaviour
 
     {
         // A shake already running is not restarted.
-        if (snake == null)
+        if (shake == null)
         {
-            snake = Snake();
-            StartCoroutine(snake);
+            shake = Shake();
+            StartCoroutine(shake);
         }
     }
 
-    IEnumerator Snake()                        
+    IEnumerator Shake()                        
     {
         // Pops to maxScale, holds for time seconds, then shrinks back.
         GetComponent<RectTransform>().localScale = new Vector3(maxScale, maxScale);
@@ -38,7 +38,7 @@ public class ShakingCoins : MonoBehaviour
             t += Time.deltaTime;
             yield return null;
         }
-        snake = null;
+        shake = null;
         if (scale == null)
         {
             scale = Scale();
@@ -51,7 +51,7 @@ public class ShakingCoins : MonoBehaviour
     {
         float t = 0;
         // Stops early if a new shake begins, so shrinking never fights the pop.
-        while (t < timeScale && snake == null)
+        while (t < timeScale && shake == null)
         {
             t += Time.deltaTime;
             GetComponent<RectTransform>().localScale = new Vector3
