@@ -47,7 +47,7 @@ public class CoinAnimationItem : MonoBehaviour
         this._isHidden = hidden;
         // k scales both speed and slowdown. The hidden mode pairs its small k with a small arrival
         // radius (0.5 against 20), so the two should change together.
-        this.k = (float)(this._isHidden ? 4 : 100);
+        this.k = this._isHidden ? 4 : 100;
         base.transform.position = startPoint;
         this.single = _single;
         this.deathCallback = callback;
@@ -58,7 +58,7 @@ public class CoinAnimationItem : MonoBehaviour
         this.angle = -3.14159274f + UnityEngine.Random.Range(0f, 6.28318548f);
         // Larger batches fly faster. With size 0 the speed is 100–200, and with size 5 it is
         // 412.5–512.5 (k = 100).
-        this.speed = UnityEngine.Random.Range((1f + (float)size / 1.6f) * this.k, (2f + (float)size / 1.6f) * this.k);
+        this.speed = UnityEngine.Random.Range((1f + size / 1.6f) * this.k, (2f + size / 1.6f) * this.k);
         this.px = Mathf.Cos(this.angle);
         this.py = Mathf.Sin(this.angle);
     }
