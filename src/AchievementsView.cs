@@ -70,21 +70,21 @@ public class AchievementsView : MonoBehaviour
     /// </summary>
     public void SortContainers()
     {
-        List<AchievementContainer> list = new List<AchievementContainer>();
-        List<AchievementContainer> list2 = achievementContainers.FindAll((AchievementContainer item) => (item.currentAchievement.statusOfAchievement == AchievementItem.AchievementStatus.Opened));
-        List<AchievementContainer> list3 = achievementContainers.FindAll((AchievementContainer item) => (item.currentAchievement.statusOfAchievement == AchievementItem.AchievementStatus.Completed));
-        List<AchievementContainer> list4 = achievementContainers.FindAll((AchievementContainer item) => (item.currentAchievement.statusOfAchievement == AchievementItem.AchievementStatus.Claimed));
-        list2.Sort();
-        list.AddRange(list2);
-        list.AddRange(list3);
-        list.AddRange(list4);
-        for (int i = 0; i < list.Count; i++)
+        List<AchievementContainer> sorted = new List<AchievementContainer>();
+        List<AchievementContainer> opened = achievementContainers.FindAll((AchievementContainer item) => (item.currentAchievement.statusOfAchievement == AchievementItem.AchievementStatus.Opened));
+        List<AchievementContainer> completed = achievementContainers.FindAll((AchievementContainer item) => (item.currentAchievement.statusOfAchievement == AchievementItem.AchievementStatus.Completed));
+        List<AchievementContainer> claimed = achievementContainers.FindAll((AchievementContainer item) => (item.currentAchievement.statusOfAchievement == AchievementItem.AchievementStatus.Claimed));
+        opened.Sort();
+        sorted.AddRange(opened);
+        sorted.AddRange(completed);
+        sorted.AddRange(claimed);
+        for (int i = 0; i < sorted.Count; i++)
         {
-            list[i].transform.SetSiblingIndex(i);
+            sorted[i].transform.SetSiblingIndex(i);
         }
         _containers.Clear();
         _containers = new List<AchievementContainer>();
-        _containers.AddRange(list);
+        _containers.AddRange(sorted);
     }
 
     public void CloseGame()
