@@ -7,9 +7,9 @@ public class AspectContentScale : MonoBehaviour
 
 	private void Update()
 	{
-		float num = (float)Screen.height / (float)Screen.width;
+		float aspect = (float)Screen.height / Screen.width;
 		// Scale is k·width/height, recomputed every frame. With k = 0.63 at 1080×1920 it is about
 		// 0.354.
-		base.transform.localScale = k * (Vector3.one / num);
+		base.transform.localScale = k * (Vector3.one / aspect);
 	}
 }

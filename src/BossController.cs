@@ -54,16 +54,16 @@ public class BossController : EnemyController {
         }
     }
 
-    IEnumerator SetSkin(int num) {
+    IEnumerator SetSkin(int stage) {
         if (SkinChanging != null) {
             SkinChanging.GetComponent<Animation>()["mainBossSkiner"].speed = 1f;
             // The skin animation is used as a lookup: time is set to the stage number and speed is
             // zeroed after Play, so the clip holds the frame at second Step.
-            SkinChanging.GetComponent<Animation>()["mainBossSkiner"].time = num;
+            SkinChanging.GetComponent<Animation>()["mainBossSkiner"].time = stage;
             SkinChanging.Play("mainBossSkiner");
             SkinChanging.GetComponent<Animation>()["mainBossSkiner"].speed = 0;
             for (int i = 0; i < Steps.Count; i++) {
-                if (i == num)
+                if (i == stage)
                 {
                     if (Steps[i] != null)
                     {

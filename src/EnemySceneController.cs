@@ -68,15 +68,15 @@ public class EnemySceneController : MonoBehaviour
         Targets = GameObject.FindGameObjectsWithTag("Player").ToList();
     }
 
-    public void SetEnemyes(int num)
+    public void SetEnemyes(int count)
     {
         // The count is capped at 159, and each index also needs a cage at the same index for its
         // spawn position.
-        num = Mathf.Clamp(num, 0, 159);
+        count = Mathf.Clamp(count, 0, 159);
 
-        if (num > enemyNum)
+        if (count > enemyNum)
         {
-            for (int i = enemyNum; i < num; i++)
+            for (int i = enemyNum; i < count; i++)
             {
                 // Each index is instantiated once and later only reactivated, so the list never
                 // shrinks.
@@ -93,15 +93,15 @@ public class EnemySceneController : MonoBehaviour
                 }
             }
         }
-        else if (num < enemyNum)
+        else if (count < enemyNum)
         {
-            for (int i = num; i < enemyNum; i++)
+            for (int i = count; i < enemyNum; i++)
             {
                 Enemyes[i].gameObject.SetActive(false);
             }
         }
 
-        enemyNum = num;
+        enemyNum = count;
     }
 
     public void SetEnemyFire(bool enable)

@@ -21,12 +21,12 @@ public class MapProgressStorage : MonoBehaviour {
 		try {
 			// Percent is scaled by fill length and truncated, so 0.5 on 6 segments picks container
 			// 3; a Percent of 1.0 indexes one past the end and is caught below.
-			int num = (int)(Percent * road.fill.Length);
+			int containerIndex = (int)(Percent * road.fill.Length);
 			if (user != null) {
-				road.containers[num].Setup (true, true, user, atlas, true);
+				road.containers[containerIndex].Setup (true, true, user, atlas, true);
 				ShowPlayerAvatar (Percent);
 			} else {
-				road.containers [num].Setup (true, false, null, null);
+				road.containers [containerIndex].Setup (true, false, null, null);
 			}
 		} catch (Exception ex) {
 			Debug.Log (ex.Message + "\n\n" + ex.StackTrace);

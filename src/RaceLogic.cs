@@ -230,11 +230,8 @@ public class RaceLogic : MonoBehaviour
     {
         // Counts unlocked locations. Replaying a location below the furthest one unlocked pays
         // only 40% of the distance and kill coins.
-        var num = Progress.game.gameLevels.list.FindAll(item => {
-            bool value = true;
-            return item.value == value;
-        }).Count;
-        if (num <= _currentLevel) {
+        var unlockedLevels = Progress.game.gameLevels.list.FindAll(item => item.value).Count;
+        if (unlockedLevels <= _currentLevel) {
             moneyRecieveCoof = 1f;
         } else {
             moneyRecieveCoof = 0.4f;
