@@ -44,7 +44,8 @@ public class CoinsAnimation : MonoBehaviour
     private int totalCountOfCoins;
 
     /// <summary>
-    /// These counters are static and shared by all instances. Every Spawn resets them.
+    /// These counters are static and shared by all instances, so a Spawn adds its icons to those
+    /// still flying.
     /// </summary>
     private static int countOfCoinsFlying;
 
@@ -60,6 +61,12 @@ public class CoinsAnimation : MonoBehaviour
 
     private void Update()
     {
+    }
+
+    private void OnDestroy()
+    {
+        // Icons still flying are destroyed with the scene and never arrive.
+        CoinsAnimation.countOfCoinsFlying = 0;
     }
 
     /// <summary>
@@ -100,7 +107,6 @@ public class CoinsAnimation : MonoBehaviour
         // In hidden mode the count is fixed: 15 coin icons or 5 fuel icons, whatever the amount.
         int iconCount = hidden ? ((!isCoin) ? 5 : 15) : this.GetCoinsCount(coinsGo);
         this.totalCountOfCoins = this.countCoints;
-        CoinsAnimation.countOfCoinsFlying = 0;
         CoinsAnimation.countOfCoinsFlyingTotal = 0;
         List<CoinAnimationItem> cms = new List<CoinAnimationItem>();
         for (int i = 0; i < iconCount; i++)

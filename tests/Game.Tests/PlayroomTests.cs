@@ -246,7 +246,7 @@ namespace Game.Tests
             return new GameManPatternManager.PatternElement { currentItem = item, percentOfAppear = 1f, matrix = matrix };
         }
 
-        void GameManScene()
+        void GameManScene(int coinCells = 1)
         {
             var root = gameManRoot = Root("GameManRoot");
             root.AddComponent<ScaleGameMan>();
@@ -258,7 +258,7 @@ namespace Game.Tests
                 Shape(GameManSlot.Item.Magnet, true, true, false, false, false, false),
                 Shape(GameManSlot.Item.Turbo, true, false, false, true, false, false)
             };
-            patterns.countsOfCoins = new[] { 1 };
+            patterns.countsOfCoins = new[] { coinCells };
             patterns.countOfPatterns = 2;
             gameMan.patternManager = patterns;
             gameMan.moreAttemptsPrice = 50;
@@ -361,6 +361,28 @@ namespace Game.Tests
             Assert.False(gameManRoot.activeSelf);
             Assert.False(MiniGamesTimerManager.Instance.CanPlayGameMan());
             Assert.False(playButtons[1].gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void GameManCoinsOfTwoCellsKeepTheirSoundUntilTheLastLands()
+        {
+            Progress.tutorial.isGameMan = true;
+            GameManScene(coinCells: 2);
+            EngineLoop.Run(0.1f);
+            playButton.onClick.Invoke();
+            OpenSlots(GameManSlot.Item.Coin50);
+
+            bool soundStarted = false;
+            for (int frame = 0; frame < 1000 && Progress.game.currency < 100; frame++)
+            {
+                EngineLoop.Step();
+                bool playing = Lorvizo.Audio.AudioManager.instance.GetComponents<AudioSource>().Any(s => s.isPlaying && s.loop && s.clip.name == "OnHiddenScore");
+                soundStarted |= playing;
+                if (soundStarted && Progress.game.currency < 100)
+                    Assert.True(playing);
+            }
+            Assert.Equal(100, Progress.game.currency);
+            Assert.DoesNotContain(Lorvizo.Audio.AudioManager.instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "OnHiddenScore");
         }
 
         [Fact]
