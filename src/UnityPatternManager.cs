@@ -163,13 +163,14 @@ public class UnityPatternManager {
                 StreamReader reader = new StreamReader(path);
                 try
                 {
-                    // If parsing fails the slot keeps its previous value and the file on disk is
-                    // left as it is. Only a log line reports the failure.
+                    // If parsing fails the slot is set to null and the file on disk is left as it
+                    // is, so SaveLevel refuses to overwrite it with an empty level.
                     levelNode[lvl - 1] = XML.Deserialize<GameNode.LevelNode>(reader.ReadToEnd());
                 }
                 catch (System.Exception)
                 {
                     Debug.Log("Document cannot be deserialized : " + path);
+                    levelNode[lvl - 1] = null;
                 }
                 // Close sits after the try/catch so the reader is released whether or not parsing
                 // threw.
@@ -193,11 +194,15 @@ public class UnityPatternManager {
 
     /// <summary>
     /// levelNum is 1-based. A value of 0 or above numOfLevels throws on the array index. The level
-    /// file is overwritten with the in-memory node.
+    /// file is overwritten with the in-memory node; a level whose file could not be read throws.
     /// </summary>
     public void SaveLevel(int levelNum)
     {
         Debug.Log("Save level");
+        if (levelNode[levelNum - 1] == null)
+        {
+            throw new InvalidDataException("Level " + levelNum + " could not be read, so its file is not overwritten");
+        }
         StreamWriter writer = new StreamWriter(Application.dataPath + pathToLevel.Replace("*", levelNum.ToString()));
         writer.Write(XML.Serialize<GameNode.LevelNode>(levelNode[levelNum - 1]));
         writer.Close();

@@ -226,6 +226,12 @@ namespace Game.Tests
                 Assert.Equal(new Vector2(48, 23), read.enemies.Single().position);
                 Assert.Equal("OnRevive", read.triggers.Single().method);
                 Assert.Equal("Dcr_Bonus_Candy", read.otherPrefabs.Single().name);
+
+                // A level file that cannot be read is kept, not saved over with an empty level.
+                File.WriteAllText(folder + "Level_2.xml", "<LevelNode>");
+                UnityPatternManager.Refresh();
+                Assert.Throws<InvalidDataException>(() => UnityPatternManager.instance.SaveLevel(2));
+                Assert.Equal("<LevelNode>", File.ReadAllText(folder + "Level_2.xml"));
             }
             finally
             {
