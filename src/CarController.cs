@@ -991,7 +991,7 @@ public class CarController : Car2DController
     {
         if (IsBerserker)
         {
-            currentBoostre = booster.turbo;
+            currentBoostre = booster.none;
             haveToStopBerserk = true;
         }
 
@@ -1019,7 +1019,7 @@ public class CarController : Car2DController
     {
         if (IsBerserker)
         {
-            currentBoostre = booster.rapair;
+            currentBoostre = booster.none;
             haveToStopBerserk = true;
         }
 
@@ -1099,7 +1099,7 @@ public class CarController : Car2DController
         currentBoostre = booster.rapair;
         while (innerRepairTimer > 0)
         {
-            if (currentBoostre != booster.rapair)
+            if (currentBoostre != booster.rapair || haveToStopRepair)
             {
                 currentBoostre = booster.none;
                 haveToStopRepair = false;
@@ -1250,7 +1250,7 @@ public class CarController : Car2DController
         {
             HealthModule.moduleEnabled = false;
 
-            if (currentBoostre != booster.turbo)
+            if (currentBoostre != booster.turbo || haveToStopTurbo)
             {
                 currentBoostre = booster.none;
                 haveToStopTurbo = false;
