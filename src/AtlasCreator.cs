@@ -25,14 +25,17 @@ public class AtlasCreator
     // Each rect is named after its texture, or after names[i] when names are given.
     public static Atlas[] CreateAtlas(string name, Texture2D[] textures, string[] names = null)
     {
+        // No textures give no atlases (null), so a caller that packs only while its atlases are
+        // null packs again once textures come.
+        if (textures.Length == 0)
+            return null;
         int cellWidth = 1, cellHeight = 1;
         foreach (Texture2D texture in textures)
         {
             cellWidth = Mathf.Max(cellWidth, texture.width);
             cellHeight = Mathf.Max(cellHeight, texture.height);
         }
-        // At least one column, so no textures give no atlases.
-        int columns = Mathf.Min(MaxSize / cellWidth, Mathf.CeilToInt(Mathf.Sqrt(Mathf.Max(1, textures.Length))));
+        int columns = Mathf.Min(MaxSize / cellWidth, Mathf.CeilToInt(Mathf.Sqrt(textures.Length)));
         int perAtlas = columns * (MaxSize / cellHeight);
         Atlas[] atlases = new Atlas[(textures.Length + perAtlas - 1) / perAtlas];
         for (int a = 0; a < atlases.Length; a++)

@@ -467,8 +467,8 @@ public class FacebookResultPanel : MonoBehaviour
 	IEnumerator WaitUserImage(List<FB_Score> users)
 	{
 		
-		// Finishes only when every user reports a loaded image; a null or empty list keeps it
-		// waiting.
+		// Finishes once every user reports a loaded image, at once for an empty list; a null list
+		// keeps it waiting.
 		while (true) {
 			if (users != null) {
 				int loadedUsers = 0;
@@ -476,9 +476,9 @@ public class FacebookResultPanel : MonoBehaviour
 					if (user.loadImage) {
 						loadedUsers++;
 					}
-					if (users.Count == loadedUsers) {
-						yield break;
-					}
+				}
+				if (users.Count == loadedUsers) {
+					yield break;
 				}
 			}
 			yield return null;
