@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Lorvizo.Social;
 using UnityEngine;
 
@@ -65,7 +66,18 @@ public class Game : MonoBehaviour
         DontDestroyOnLoad(gameObject);
         ProgressBase<Progress>.GetInstance();
         // The race result panel and the map read the friends' scores from the settings.
-        FBLeaderboard.OnScoresLoaded += users => Progress.settings.AllFriendsinFB = users.ConvertAll(user => new FB_Score { UserId = user.userID, UserName = user.username, value = user.score });
+        FBLeaderboard.OnScoresLoaded += KeepFriendsScores;
+    }
+
+    private void OnDestroy()
+    {
+        if (_instance == this)
+            FBLeaderboard.OnScoresLoaded -= KeepFriendsScores;
+    }
+
+    private static void KeepFriendsScores(List<FBUser> users)
+    {
+        Progress.settings.AllFriendsinFB = users.ConvertAll(user => new FB_Score { UserId = user.userID, UserName = user.username, value = user.score });
     }
 
     private void OnApplicationPause(bool paused)
